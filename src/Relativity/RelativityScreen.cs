@@ -970,7 +970,7 @@ namespace Relativity
 
         public override void Draw(GameTime gameTime)
         {
-            this.batch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.SaveState);
+            this.batch.Begin(SpriteSortMode.Immediate, BlendState.NonPremultiplied);
 
             if (backgroundfadeLevel > 0.0f || backgroundInLevel > 0.0f)
             {
@@ -980,7 +980,7 @@ namespace Relativity
 
                 byte alpha = (byte)(back * 255);
                 Rectangle blankRect = new Rectangle(0, 0, 1280, 720);
-                this.batch.Draw(RelativityGame.FrontEndBlank, blankRect, new Color(255, 255, 255, alpha));
+                this.batch.Draw(RelativityGame.FrontEndBlank, blankRect, new Color(255, 255, 255, (int)alpha));
 
             }
 
@@ -1012,7 +1012,7 @@ namespace Relativity
 
             #region draw Sprite Batch
 
-            this.batch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.SaveState);
+            this.batch.Begin(SpriteSortMode.Immediate, BlendState.NonPremultiplied);
 
             Vector2 min = RelativityGame.MainScreen.DrawMin();
             Vector2 max = RelativityGame.MainScreen.DrawMax();

@@ -403,7 +403,7 @@ namespace Relativity
                 float timeElapsed, floatY;
                 if (moveTimer > 0)
                 {
-                    timeElapsed = (float)gameTime.ElapsedRealTime.TotalSeconds;
+                    timeElapsed = (float)gameTime.ElapsedGameTime.TotalSeconds;
                     moveTimer -= timeElapsed;
                 }
                 else

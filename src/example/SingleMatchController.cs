@@ -23,7 +23,7 @@ namespace Relativity
             launchPlan = null;
             GetStartInventionFlags(inventionFlags);
             lastPlanetTexture = null;
-            circleEffect = new BasicEffect(RelativityGame.Device, null);
+            circleEffect = new BasicEffect(RelativityGame.Device);
             circleEffect.TextureEnabled = true;
             circleEffect.View = Matrix.CreateLookAt(new Vector3(0, 0, -30), new Vector3(0, 0, 0),Vector3.Up);
             circleEffect.Projection = Matrix.CreatePerspectiveFieldOfView(MathHelper.PiOver4, RelativityGame.Device.Viewport.AspectRatio, 0.2f, 500.0f);
@@ -94,7 +94,7 @@ namespace Relativity
             shp.LifespanLevel = 3;
             shp.TextureName = "ships/ship" + RelativityGame.GeneralRandom.Next(1, Ship.NUM_SHIPS);
             shp.LoadRelativityContent();
-            shp.ObjectFlags |= RelativityObject.RelPuff;
+            shp.ObjectFlags |= Object.RelPuff;
             shp.SetManualControl();
             shp.OwnerGod = (int)PlayerNumber.Pl1;
             shp.Launched();
@@ -115,12 +115,12 @@ namespace Relativity
             }
 
 
-            if ((RelativityGame.MainScreen.Flags & GameScreen.FlagPaused) == 0 && RelativityGame.Gods[0].NumPlanets > 19)
+            if ((RelativityGame.MainScreen.Flags & RelativityScreen.Flag_Paused) == 0 && RelativityGame.Gods[0].NumPlanets > 19)
             {
                 bChangeLevel = true;
             }
 
-            if (!bChangeLevel && (RelativityGame.MainScreen.Flags & GameScreen.FlagPaused) == 0 && RelativityGame.MainScreen.ControlledShip == null)
+            if (!bChangeLevel && (RelativityGame.MainScreen.Flags & RelativityScreen.Flag_Paused) == 0 && RelativityGame.MainScreen.ControlledShip == null)
             {
                 // current ship destroyed
                 Ship ship = NewControlledShip();
@@ -141,8 +141,8 @@ namespace Relativity
                 if (finished)
                 {
                     RelativityGame.MainScreen.PausePopup = new PauseMenuPopup(true, false, 1);
-                    RelativityGame.SoundManager.PlaySFX((int)PGSFX.TURN_ON, 0.3f);
-                    RelativityGame.MainScreen.Flags |= GameScreen.FlagPaused;
+                    RelativityGame.SoundManager.PlaySFX((int)SoundManager.SFX_OPEN, 0.3f);
+                    RelativityGame.MainScreen.Flags |= RelativityScreen.Flag_Paused;
                     IsLevelComplete = true;
                 }
             }
@@ -150,7 +150,7 @@ namespace Relativity
             if (IsLevelFailed && RelativityGame.MainScreen.PausePopup == null)
             {
                 RelativityGame.MainScreen.PausePopup = new PauseMenuPopup(false, true, 0);
-                RelativityGame.MainScreen.Flags |= GameScreen.FlagPaused;
+                RelativityGame.MainScreen.Flags |= RelativityScreen.Flag_Paused;
             }
 
             if (bChangeLevel)
@@ -227,12 +227,12 @@ namespace Relativity
                         return;
                     }
                     RelativityGame.MainScreen.AddPopup(imagePlayer);
-                    RelativityGame.MainScreen.Flags |= GameScreen.FlagPaused;
+                    RelativityGame.MainScreen.Flags |= RelativityScreen.Flag_Paused;
                     ship.StopSounds();
 
                     lastPlanetTexture = plan.Texture;
  
-                    RelativityGame.SoundManager.RequestVoice((int)VoiceMessage.SINGLE_COMPLETE_TRIAL);
+                    RelativityGame.SoundManager.RequestVoice((int)SoundManager.VOICE_TRIALOVER);
 
                     return;
                 }
@@ -248,12 +248,12 @@ namespace Relativity
                         return;
                     }
                     RelativityGame.MainScreen.AddPopup(imagePlayer);
-                    RelativityGame.MainScreen.Flags |= GameScreen.FlagPaused;
+                    RelativityGame.MainScreen.Flags |= RelativityScreen.Flag_Paused;
                     ship.StopSounds();
 
                     lastPlanetTexture = plan.Texture;
 
-                    RelativityGame.SoundManager.RequestVoice((int)VoiceMessage.SINGLE_10);
+                    RelativityGame.SoundManager.RequestVoice((int)SoundManager.VOICE_SETTLED10);
                     return;
                 }
 
@@ -289,12 +289,12 @@ namespace Relativity
                     return;
                 }
                 RelativityGame.MainScreen.AddPopup(imagePlayer);
-                RelativityGame.MainScreen.Flags |= GameScreen.FlagPaused;
+                RelativityGame.MainScreen.Flags |= RelativityScreen.Flag_Paused;
                 ship.StopSounds();
 
                 lastPlanetTexture = plan.Texture;
 
-                RelativityGame.SoundManager.RequestVoice((int)VoiceMessage.SINGLE_20);
+                RelativityGame.SoundManager.RequestVoice((int)SoundManager.VOICE_SETTLED20);
                 return;
             }
             int numPics = 36;
@@ -342,7 +342,7 @@ namespace Relativity
                 return;
             }
             RelativityGame.MainScreen.AddPopup(imagePlayer);
-            RelativityGame.MainScreen.Flags |= GameScreen.FlagPaused;
+            RelativityGame.MainScreen.Flags |= RelativityScreen.Flag_Paused;
             ship.StopSounds();
 
             lastPlanetTexture = plan.Texture;
@@ -375,7 +375,7 @@ namespace Relativity
                     pic2 = 0;
                 }
             }
-            RelativityGame.SoundManager.RequestVoice((int)VoiceMessage.SINGLE_11 + pic2);
+            RelativityGame.SoundManager.RequestVoice((int)SoundManager.VOICE_ALIEN + pic2);
         }
 
         public override void PlanetAttacked(Planet plan, Ship ship)
@@ -402,13 +402,13 @@ namespace Relativity
             {
                 case (int)SingleMatchButtons.QUIT:
                     RelativityGame.MainScreen.EmptyPopupList();
-                    RelativityGame.MainScreen.Flags |= GameScreen.FlagGalaxyView;
+                    RelativityGame.MainScreen.Flags |= RelativityScreen.Flag_RenderMap;
                     RelativityGame.SoundManager.ChangeVolume(0.45f);
                     RelativityGame.SoundManager.StopCommentry();
                     break;
                 case (int)SingleMatchButtons.CONTINUE:
                     RelativityGame.MainScreen.EmptyPopupList();
-                    RelativityGame.MainScreen.Flags &= ~GameScreen.FlagPaused;
+                    RelativityGame.MainScreen.Flags &= ~RelativityScreen.Flag_Paused;
                     RelativityGame.SoundManager.ChangeVolume(0.45f);
                     if (Guide.IsTrialMode && RelativityGame.Gods[0].NumPlanets >= 10)
                     {
@@ -503,13 +503,10 @@ namespace Relativity
             if (lastPlanetTexture != null)
             {
                 circleEffect.Texture = lastPlanetTexture; 
-                RelativityGame.Device.RenderState.DepthBufferEnable = false;
-                RelativityGame.Device.RenderState.DepthBufferWriteEnable = false;
-                circleEffect.Begin();
+                RelativityGame.Device.DepthStencilState = DepthStencilState.None;
+                circleEffect.CurrentTechnique.Passes[0].Apply();
                 RelativityGame.RenderHudCircle(circleEffect);
-                circleEffect.End();
-                RelativityGame.Device.RenderState.DepthBufferEnable = true;
-                RelativityGame.Device.RenderState.DepthBufferWriteEnable = true;
+                RelativityGame.Device.DepthStencilState = DepthStencilState.Default;
 
                 Vector2 nullVec = new Vector2(0, 0);
                 Vector2 StickPosition = new Vector2(1120, 60);

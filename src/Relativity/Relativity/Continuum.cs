@@ -35,7 +35,6 @@ namespace Relativity
         protected int colour;
 
         private BasicEffect basicEffect;
-        private VertexDeclaration vertexDeclaration;
 
         private VertexPositionColor[] vertices = new VertexPositionColor[NUM_POINTS];
         protected float[] heights = new float[NUM_POINTS];
@@ -61,9 +60,8 @@ namespace Relativity
         {
             base.LoadContent();
 
-            basicEffect = new BasicEffect(GraphicsDevice, null);
+            basicEffect = new BasicEffect(GraphicsDevice);
             basicEffect.VertexColorEnabled = true;
-            vertexDeclaration = new VertexDeclaration(GraphicsDevice, VertexPositionColor.VertexElements);
             
             for (int i = 0; i < NUM_POINTS; i++)
             {
@@ -114,7 +112,7 @@ namespace Relativity
                 }
             }
 
-            GraphicsDevice.RenderState.CullMode = CullMode.None;
+            GraphicsDevice.RasterizerState = RasterizerState.CullNone;
         }
 
         public void NextColour()
@@ -137,7 +135,7 @@ namespace Relativity
         // This is the main code for visualising gravity
         public void Render(GameTime gameTime, Object objectListHead)
         {
-            lineMove += (float)gameTime.ElapsedRealTime.TotalSeconds * 2;
+            lineMove += (float)gameTime.ElapsedGameTime.TotalSeconds * 2;
             if (lineMove > 10000) { lineMove -= 10000; }
 
 
@@ -146,10 +144,9 @@ namespace Relativity
 
             Draw(gameTime);
 
-            GraphicsDevice.VertexDeclaration = vertexDeclaration;
+            GraphicsDevice.RasterizerState = RasterizerState.CullNone;
 
-            basicEffect.Begin();
-            basicEffect.CurrentTechnique.Passes[0].Begin();
+            basicEffect.CurrentTechnique.Passes[0].Apply();
 
             int j;
 
@@ -253,8 +250,6 @@ namespace Relativity
 
             GraphicsDevice.DrawUserIndexedPrimitives<VertexPositionColor>(PrimitiveType.LineList, vertices, 0, NUM_POINTS, lineListIndices, 0, NUM_LINES);
 
-            basicEffect.CurrentTechnique.Passes[0].End();
-            basicEffect.End();
         }
 
 

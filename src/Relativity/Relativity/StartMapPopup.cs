@@ -37,7 +37,7 @@ namespace Relativity
             byte bg = (byte)(RelativityGame.MainScreen.BackgroundfadeLevel * 255);
             Rectangle fullRect = new Rectangle(0, 0, 1280, 720);
             spriteBatch.Draw(RelativityGame.BlackImage, fullRect, new Color(255, 255, 255, 255));
-            spriteBatch.Draw(RelativityGame.FrontEndBlank, fullRect, new Color(255, 255, 255, bg));
+            spriteBatch.Draw(RelativityGame.FrontEndBlank, fullRect, new Color(255, 255, 255, (int)bg));
 
             spriteBatch.Draw(RelativityGame.GalaxiesPic, fullRect, new Color(255, 255, 255, 255));
 

@@ -280,7 +280,7 @@ namespace Relativity
                 fade = (byte)((fadeOutLevel / 1.0f) * 255);
             }
 
-            batch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.SaveState);
+            batch.Begin(SpriteSortMode.Immediate, BlendState.NonPremultiplied);
 
             int i;
 
@@ -292,11 +292,11 @@ namespace Relativity
 
                 if (bFromStart)
                 {
-                    batch.Draw(RelativityGame.FrontEndBackground, backrect, new Color(255, 255, 255, bfade));
+                    batch.Draw(RelativityGame.FrontEndBackground, backrect, new Color(255, 255, 255, (int)bfade));
                 }
                 else
                 {
-                    batch.Draw(RelativityGame.FrontEndBlank, backrect, new Color(255, 255, 255, bfade));
+                    batch.Draw(RelativityGame.FrontEndBlank, backrect, new Color(255, 255, 255, (int)bfade));
                 }
             }
 
@@ -309,7 +309,7 @@ namespace Relativity
 
             Rectangle backr = new Rectangle(0, 0, 1280, 720);
 
-            batch.Draw(RelativityGame.FrontEndBackground, backr, new Color(255, 255, 255, fade));
+            batch.Draw(RelativityGame.FrontEndBackground, backr, new Color(255, 255, 255, (int)fade));
 
             int buttonHeight = 68;
             int buttonWidth = 600;
@@ -333,11 +333,11 @@ namespace Relativity
                 {
                     if (currentSelected == i)
                     {
-                        batch.Draw(selectedTextures[i], buttonrectangle, new Color(255, 255, 255, fade));
+                        batch.Draw(selectedTextures[i], buttonrectangle, new Color(255, 255, 255, (int)fade));
                     }
                     else
                     {
-                        batch.Draw(unselectedTextures[i], buttonrectangle, new Color(255, 255, 255, fade));
+                        batch.Draw(unselectedTextures[i], buttonrectangle, new Color(255, 255, 255, (int)fade));
                     }
 
                     buttonrectangle.Y += buttonHeight;

@@ -166,13 +166,13 @@ namespace Relativity
             }
         
 
-            batch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.SaveState);       
+            batch.Begin(SpriteSortMode.Immediate, BlendState.NonPremultiplied);       
 				
 			if (backgroundfadeLevel > 0f)
 			{
 				 byte bgFade = (byte)(backgroundfadeLevel*255);
 				Rectangle ttopRect = new Rectangle(0,0,1280,720);
-				batch.Draw(RelativityGame.FrontEndBackground, ttopRect, new Color(255,255,255,bgFade));
+				batch.Draw(RelativityGame.FrontEndBackground, ttopRect, new Color(255,255,255,(int)bgFade));
 			}
 			
 			 if (fadeLevel > 100)
@@ -185,7 +185,7 @@ namespace Relativity
 			
 					
 			Rectangle ttRect = new Rectangle(0,0,1280,720);
-			batch.Draw(RelativityGame.PressStart, ttRect, new Color(255,255,255,fade));
+			batch.Draw(RelativityGame.PressStart, ttRect, new Color(255,255,255,(int)fade));
             batch.End();
         }
 

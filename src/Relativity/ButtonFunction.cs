@@ -1,0 +1,18 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Audio;
+using Microsoft.Xna.Framework.Content;
+using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Input;
+
+namespace Relativity
+{
+    public enum ButtonFunction
+    {
+        SF_A = 0,
+        SF_LVL_MESSAGE,
+        SU_Launch,
+    }
+}

@@ -1,0 +1,24 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Audio;
+using Microsoft.Xna.Framework.Content;
+using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Input;
+
+namespace Relativity
+{
+    public class GalaxyMap
+    {
+        public GalaxyMap()
+        {
+        }
+
+        public void RenderGalaxyMap(SpriteBatch spriteBatch, GameTime gameTime, Galaxy galaxy, bool b)
+        {
+            throw new NotImplementedException();
+        }
+
+    }
+}

@@ -1,0 +1,20 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Audio;
+using Microsoft.Xna.Framework.Content;
+using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Input;
+
+namespace Relativity
+{
+    public static class ObjectType
+    {
+        public const int Debris = 5;
+        public const int Planet = 1;
+        public const int Ship = 4;
+        public const int Star = 2;
+        public const int Wormhole = 3;
+    }
+}

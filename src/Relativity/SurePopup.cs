@@ -1,0 +1,19 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Audio;
+using Microsoft.Xna.Framework.Content;
+using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Input;
+
+namespace Relativity
+{
+    public class SurePopup : TextPopup
+    {
+        public SurePopup(Messenger messageTo, int passParam, string text)
+        {
+        }
+
+    }
+}
