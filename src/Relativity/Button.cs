@@ -1,19 +1,13 @@
-using System;
-using System.Collections.Generic;
-using System.IO;
 using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.Audio;
-using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
-using Microsoft.Xna.Framework.Input;
 
 namespace Relativity
 {
     public class Button
     {
-        public Button(Popup parent)
-        {
-        }
+        public const int BUTTON_SIZE = 30;
+
+        protected Popup parent;
 
         protected Texture2D image;
         public Texture2D Image
@@ -33,6 +27,7 @@ namespace Relativity
             set { this.position = value; }
         }
 
+        // seconds before the button answers
         protected float timer;
         public float Timer
         {
@@ -45,5 +40,48 @@ namespace Relativity
             set { this.type = value; }
         }
 
+        public Button(Popup parent)
+        {
+            this.parent = parent;
+            this.timer = 0.0f;
+            this.type = 0;
+        }
+
+        public bool Press()
+        {
+            if (this.messageTo == null || this.timer > 0.0f)
+            {
+                return false;
+            }
+
+            this.messageTo.ButtonClicked(this.type, this.parent);
+            return true;
+        }
+
+        public void Render(SpriteBatch spriteBatch, GameTime gameTime)
+        {
+            if (this.timer > 0.0f)
+            {
+                this.timer -= (float)gameTime.ElapsedGameTime.TotalSeconds;
+            }
+
+            Rectangle rect = new Rectangle((int)this.position.X, (int)this.position.Y, BUTTON_SIZE, BUTTON_SIZE);
+
+            if (this.image != null)
+            {
+                spriteBatch.Draw(this.image, rect, Color.White);
+                return;
+            }
+
+            // a continue button shows A once it answers
+            if (this.timer > 0.0f)
+            {
+                return;
+            }
+
+            spriteBatch.Draw(RelativityGame.AButtonS, rect, Color.White);
+            Vector2 textPosition = new Vector2(this.position.X + BUTTON_SIZE + 8, this.position.Y);
+            spriteBatch.DrawString(RelativityGame.FontVedana18, "Continue", textPosition, Color.White, 0, new Vector2(0, 0), 1, SpriteEffects.None, RelativityGame.HUDLayer);
+        }
     }
 }

@@ -1,45 +1,16 @@
-using System;
 using System.Collections.Generic;
-using System.IO;
 using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.Audio;
-using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
-using Microsoft.Xna.Framework.Input;
 
 namespace Relativity
 {
     public class Popup : Messenger
     {
-        public Popup()
-        {
-        }
-
-        public void AddButton(Button button)
-        {
-            throw new NotImplementedException();
-        }
-
-        public void DrawBorder(SpriteBatch spriteBatch, int width, Rectangle rect)
-        {
-            throw new NotImplementedException();
-        }
-
         protected Popup nextPopup;
         public Popup NextPopup
         {
             get { return this.nextPopup; }
             set { this.nextPopup = value; }
-        }
-
-        public virtual bool PassButtonPress(int button, GameTime gameTime)
-        {
-            throw new NotImplementedException();
-        }
-
-        public virtual bool PassThumbStick(float X, float Y, bool bRight, GameTime gameTime)
-        {
-            throw new NotImplementedException();
         }
 
         protected Popup previousPopup;
@@ -56,45 +27,107 @@ namespace Relativity
             set { this.rectangle = value; }
         }
 
+        protected List<Button> buttons;
+
+        public Popup()
+        {
+            this.buttons = new List<Button>();
+        }
+
+        public void AddButton(Button button)
+        {
+            this.buttons.Add(button);
+        }
+
+        public void DrawBorder(SpriteBatch spriteBatch, int width, Rectangle rect)
+        {
+            Color borderColor = new Color(90, 120, 220, 255);
+
+            spriteBatch.Draw(RelativityGame.DotImage, new Rectangle(rect.X, rect.Y, rect.Width, width), borderColor);
+            spriteBatch.Draw(RelativityGame.DotImage, new Rectangle(rect.X, rect.Bottom - width, rect.Width, width), borderColor);
+            spriteBatch.Draw(RelativityGame.DotImage, new Rectangle(rect.X, rect.Y + width, width, rect.Height - 2 * width), borderColor);
+            spriteBatch.Draw(RelativityGame.DotImage, new Rectangle(rect.Right - width, rect.Y + width, width, rect.Height - 2 * width), borderColor);
+        }
+
+        // false when the press was used up
+        public virtual bool PassButtonPress(int button, GameTime gameTime)
+        {
+            if (this.nextPopup != null)
+            {
+                return this.nextPopup.PassButtonPress(button, gameTime);
+            }
+
+            if (button == (int)ButtonFunction.SF_A)
+            {
+                for (int i = 0; i < this.buttons.Count; i++)
+                {
+                    if (this.buttons[i].Press())
+                    {
+                        return false;
+                    }
+                }
+            }
+
+            return true;
+        }
+
+        public virtual bool PassThumbStick(float X, float Y, bool bRight, GameTime gameTime)
+        {
+            if (this.nextPopup != null)
+            {
+                return this.nextPopup.PassThumbStick(X, Y, bRight, gameTime);
+            }
+
+            return true;
+        }
+
         public virtual void Render(SpriteBatch spriteBatch, GameTime gameTime)
         {
-            throw new NotImplementedException();
+            if (this.nextPopup != null)
+            {
+                this.nextPopup.Render(spriteBatch, gameTime);
+            }
         }
 
         public void RenderButtons(SpriteBatch spriteBatch, GameTime gameTime)
         {
-            throw new NotImplementedException();
+            for (int i = 0; i < this.buttons.Count; i++)
+            {
+                this.buttons[i].Render(spriteBatch, gameTime);
+            }
         }
 
         public virtual void SetCentreAndMargin(int xmargin, int ymargin)
         {
-            throw new NotImplementedException();
-        }
-
-        public void SetHeight(int h)
-        {
-            throw new NotImplementedException();
-        }
-
-        public void SetWidth(int w)
-        {
-            throw new NotImplementedException();
+            this.rectangle = new Rectangle(xmargin, ymargin, 1280 - 2 * xmargin, 720 - 2 * ymargin);
         }
 
         public void SetX(int x)
         {
-            throw new NotImplementedException();
+            this.rectangle.X = x;
         }
 
         public void SetY(int y)
         {
-            throw new NotImplementedException();
+            this.rectangle.Y = y;
+        }
+
+        public void SetWidth(int w)
+        {
+            this.rectangle.Width = w;
+        }
+
+        public void SetHeight(int h)
+        {
+            this.rectangle.Height = h;
         }
 
         public virtual void Update()
         {
-            throw new NotImplementedException();
+            if (this.nextPopup != null)
+            {
+                this.nextPopup.Update();
+            }
         }
-
     }
 }
