@@ -11,6 +11,29 @@ namespace Relativity
 {
     public class God
     {
+        public void AddPlanet(Planet plan)
+        {
+            this.planets[this.numPlanets] = plan;
+            this.numPlanets++;
+        }
+
+        public void RemovePlanet(Planet plan)
+        {
+            for (int i = 0; i < this.numPlanets; i++)
+            {
+                if (this.planets[i] == plan)
+                {
+                    this.numPlanets--;
+                    for (int j = i; j < this.numPlanets; j++)
+                    {
+                        this.planets[j] = this.planets[j + 1];
+                    }
+                    this.planets[this.numPlanets] = null;
+                    return;
+                }
+            }
+        }
+
         public void AddTempHappinessAllPlanets(int a, int b)
         {
             throw new NotImplementedException();

@@ -11,14 +11,62 @@ namespace Relativity
 {
     public class Planet : Object
     {
+        public const float BATTLE_STEP_TIME = 2.0f;
+
+        protected float battleTimer;
+
         public void AddAttackShip(Ship s)
         {
-            throw new NotImplementedException();
+            if (this.attackListHead == null)
+            {
+                this.battleTimer = BATTLE_STEP_TIME;
+            }
+            // attackers are linked like docked ships
+            this.attackListHead = LinkShip(this.attackListHead, s);
+
+            if (this.ownerGod == 0)
+            {
+                RelativityGame.SoundManager.RequestVoice(SoundManager.VOICE_UNDERATTACK);
+            }
         }
 
         public void AddDockedShip(Ship s)
         {
-            throw new NotImplementedException();
+            s.DockedWith = this;
+            s.Position = this.position;
+            this.dockedListHead = LinkShip(this.dockedListHead, s);
+        }
+
+        // puts s at the head of a list of ships, gives the new head
+        protected static Ship LinkShip(Ship head, Ship s)
+        {
+            s.PreviousDocked = null;
+            s.NextDocked = head;
+            if (head != null)
+            {
+                head.PreviousDocked = s;
+            }
+            return s;
+        }
+
+        // takes s out of a list of ships, gives the list's head
+        protected static Ship UnlinkShip(Ship head, Ship s)
+        {
+            if (head == s)
+            {
+                head = s.NextDocked;
+            }
+            if (s.PreviousDocked != null)
+            {
+                s.PreviousDocked.NextDocked = s.NextDocked;
+            }
+            if (s.NextDocked != null)
+            {
+                s.NextDocked.PreviousDocked = s.PreviousDocked;
+            }
+            s.NextDocked = null;
+            s.PreviousDocked = null;
+            return head;
         }
 
         protected Ship attackListHead;
@@ -53,22 +101,187 @@ namespace Relativity
 
         public void RemovedLastDefender()
         {
-            throw new NotImplementedException();
+            // nothing stands between the attackers and the people now
+            this.battleTimer = BATTLE_STEP_TIME;
+            if (this.ownerGod == 0)
+            {
+                RelativityGame.SoundManager.RequestVoice(SoundManager.VOICE_UNDERATTACK);
+            }
         }
 
         public void RemoveDockedShip(Ship s)
         {
-            throw new NotImplementedException();
+            this.dockedListHead = UnlinkShip(this.dockedListHead, s);
+            s.DockedWith = null;
         }
 
         public void SetPlayerPlanet()
         {
-            throw new NotImplementedException();
+            SetOwner(0);
         }
 
         public void SetSquishianPlanet()
         {
-            throw new NotImplementedException();
+            SetOwner(1);
+            ((Squishian)RelativityGame.Gods[1]).PlanetTaken(this);
+        }
+
+        protected void SetOwner(int god)
+        {
+            if (this.ownerGod >= 0)
+            {
+                RelativityGame.Gods[this.ownerGod].RemovePlanet(this);
+            }
+            this.ownerGod = god;
+            this.playerPlanet = new PlayerPlanet(this);
+            RelativityGame.Gods[god].AddPlanet(this);
+        }
+
+        protected void SetFree()
+        {
+            RelativityGame.Gods[this.ownerGod].RemovePlanet(this);
+            this.ownerGod = -1;
+            this.playerPlanet = null;
+        }
+
+        public override void Update(Object objectListHead, GameTime gameTime)
+        {
+            base.Update(objectListHead, gameTime);
+
+            float elapsedSecs = (float)gameTime.ElapsedGameTime.TotalSeconds;
+
+            // docked ships sit on the planet
+            Ship docked = this.dockedListHead;
+            while (docked != null)
+            {
+                Ship nextDocked = docked.NextDocked;
+                docked.Position = this.position;
+                docked.CheckForAutoPilotLaunch();
+                docked = nextDocked;
+            }
+
+            if (this.playerPlanet != null)
+            {
+                this.playerPlanet.Update(elapsedSecs);
+                if (this.ownerGod == 1)
+                {
+                    ((Squishian)RelativityGame.Gods[1]).UpdatePlanet(this, elapsedSecs);
+                }
+            }
+
+            if (this.attackListHead != null)
+            {
+                Vector2 lookAt = new Vector2(RelativityGame.Camera.CameraLookAt.X, RelativityGame.Camera.CameraLookAt.Z);
+                float battleDistance = (this.position - lookAt).Length();
+                if (battleDistance < RelativityGame.SoundManager.NearestBattle)
+                {
+                    RelativityGame.SoundManager.NearestBattle = battleDistance;
+                }
+
+                if (RelativityGame.GeneralRandom.Next(0, 4) == 0)
+                {
+                    RelativityGame.ExplosionParticles.AddParticle(RandomPointOnCircle(), new Vector3(0.0f, 2.0f, 0.0f));
+                }
+
+                this.battleTimer -= elapsedSecs;
+                if (this.battleTimer < 0)
+                {
+                    this.battleTimer = BATTLE_STEP_TIME;
+                    Ship attacker = this.attackListHead;
+                    this.attackListHead = UnlinkShip(this.attackListHead, attacker);
+                    Battle(attacker);
+                }
+            }
+        }
+
+        protected void Battle(Ship attacker)
+        {
+            if (this.ownerGod < 0)
+            {
+                return;
+            }
+            float strength = attacker.GetMaxPopulationToTakeOut();
+            if (attacker.OwnerGod == this.ownerGod)
+            {
+                // the planet fell to the attackers' side before this one fought
+                this.playerPlanet.Population += strength;
+                return;
+            }
+
+            // the docked ships defend first
+            Ship defender = this.dockedListHead;
+            while (defender != null && strength > 0)
+            {
+                Ship nextDefender = defender.NextDocked;
+                float defence = defender.GetShipCombatScore();
+                if (defence >= strength)
+                {
+                    strength = 0;
+                }
+                else
+                {
+                    strength -= defence;
+                    RemoveDockedShip(defender);
+                    defender.Destroy(true);
+                }
+                defender = nextDefender;
+            }
+
+            if (strength <= 0)
+            {
+                return;
+            }
+
+            float before = this.playerPlanet.Population;
+            this.playerPlanet.Population -= strength;
+            float after = this.playerPlanet.Population;
+            if (after < 0)
+            {
+                after = 0;
+            }
+            RelativityGame.MainScreen.AddPopup(new PopulationChangePopup(this, new Vector2(-20, -60), before, after, 1.5f));
+
+            if (this.playerPlanet.Population <= 0)
+            {
+                PopulationGone(attacker.OwnerGod, -this.playerPlanet.Population);
+            }
+        }
+
+        protected void PopulationGone(int attackerGod, float attackersLeft)
+        {
+            int oldOwner = this.ownerGod;
+
+            RelativityGame.SoundManager.PlaySFX(SoundManager.SFX_PLANETEXPLOSION, 0.4f);
+            for (int Cntr = 0; Cntr < 60; Cntr++)
+            {
+                RelativityGame.ExplosionParticles.AddParticle(RandomPointOnCircle(), new Vector3(0.0f, 4.0f, 0.0f));
+            }
+
+            if (attackersLeft >= 1.0f)
+            {
+                if (attackerGod == 0)
+                {
+                    SetPlayerPlanet();
+                }
+                else
+                {
+                    SetSquishianPlanet();
+                }
+                this.playerPlanet.Population = attackersLeft;
+            }
+            else
+            {
+                SetFree();
+            }
+
+            if (oldOwner == 0)
+            {
+                RelativityGame.SoundManager.RequestVoice(SoundManager.VOICE_SQUISHIANSTAKEN);
+            }
+            else
+            {
+                RelativityGame.SoundManager.RequestVoice(SoundManager.VOICE_SQUISHDESTROYED);
+            }
         }
 
     }

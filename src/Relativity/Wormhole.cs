@@ -1,11 +1,4 @@
 using System;
-using System.Collections.Generic;
-using System.IO;
-using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.Audio;
-using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.Graphics;
-using Microsoft.Xna.Framework.Input;
 
 namespace Relativity
 {
@@ -13,6 +6,7 @@ namespace Relativity
     {
         public Wormhole()
         {
+            this.type = ObjectType.Wormhole;
         }
 
         protected bool isEnd;
@@ -26,6 +20,5 @@ namespace Relativity
         {
             set { this.linkedWormhole = value; }
         }
-
     }
 }
