@@ -5,7 +5,7 @@ namespace Relativity
 {
     public class ImagePlayer : Popup
     {
-        public const float SHOW_TIME = 6.0f;
+        public const float SHOW_TIME = 4.0f;
         public const float FADE_TIME = 0.5f;
 
         protected Texture2D image;
