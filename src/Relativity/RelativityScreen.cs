@@ -63,13 +63,13 @@ namespace Relativity
 
         public float BackgroundfadeLevel
         {
-            get { return backgroundInLevel; }
-            set { backgroundInLevel = value; }
+            get { return backgroundfadeLevel; }
+            set { backgroundfadeLevel = value; }
         }
         public float BackgroundInLevel
         {
-            get { return backgroundfadeLevel; }
-            set { backgroundfadeLevel = value; }
+            get { return backgroundInLevel; }
+            set { backgroundInLevel = value; }
         }
         protected Continuum continuum;
         public Continuum Continuum

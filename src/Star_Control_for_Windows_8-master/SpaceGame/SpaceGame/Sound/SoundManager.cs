@@ -297,7 +297,7 @@ namespace Relativity
 				return;
 			}
 				
-			playingBackground = background[idx - 1].Play(.5f, 0, 0, true);
+			playingBackground = background[idx - 1].Play(vol, 0, 0, true);
 			requestedBackIdx = idx;
 			playingBackIdx = idx;
 			playingVolume = vol;
