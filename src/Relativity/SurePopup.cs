@@ -1,19 +1,55 @@
 using System;
-using System.Collections.Generic;
-using System.IO;
 using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.Audio;
-using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
-using Microsoft.Xna.Framework.Input;
 
 namespace Relativity
 {
     public class SurePopup : TextPopup
     {
+        protected Messenger messageTo;
+        protected int passParam;
+
         public SurePopup(Messenger messageTo, int passParam, string text)
         {
+            this.messageTo = messageTo;
+            this.passParam = passParam;
+
+            SetCentreAndMargin(340, 250);
+            SetNumberOfLines(5);
+            lineFlags[0] |= TextPopup.TextLineFlag_Title;
+            lineFlags[1] |= TextPopup.TextLineFlag_Title;
+            AddText(text, 0);
+            lines[3] = "       Yes                  No";
+
+            Button yes = new Button(this);
+            yes.Image = RelativityGame.AButtonS;
+            AddButton(yes);
+            yes.Position = new Vector2(rectangle.X + 20, rectangle.Bottom - 70);
+
+            Button no = new Button(this);
+            no.Image = RelativityGame.BButtonS;
+            AddButton(no);
+            no.Position = new Vector2(rectangle.X + 200, rectangle.Bottom - 70);
         }
 
+        public override bool PassButtonPress(int button, GameTime gameTime)
+        {
+            if (button == 0 || button == 3)
+            {
+                if (PreviousPopup != null)
+                {
+                    PreviousPopup.NextPopup = null;
+                }
+                PreviousPopup = null;
+                messageTo.SureResult(button == 0, passParam);
+                return false;
+            }
+            return true;
+        }
+
+        public override bool PassThumbStick(float X, float Y, bool bRight, GameTime gameTime)
+        {
+            return false;
+        }
     }
 }
