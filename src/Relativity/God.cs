@@ -11,6 +11,17 @@ namespace Relativity
 {
     public class God
     {
+        public const int MAX_PLANETS = 1000;
+
+        public God()
+        {
+            this.planets = new Planet[MAX_PLANETS];
+            this.numPlanets = 0;
+            this.numDefenceDrones = 0;
+            this.terraformLevel = 0;
+            this.mapColour = new Color(90, 170, 255, 255);
+        }
+
         public void AddPlanet(Planet plan)
         {
             this.planets[this.numPlanets] = plan;
@@ -34,19 +45,36 @@ namespace Relativity
             }
         }
 
-        public void AddTempHappinessAllPlanets(int a, int b)
+        public void AddTempHappinessAllPlanets(int happiness, int time)
         {
-            throw new NotImplementedException();
+            for (int i = 0; i < this.numPlanets; i++)
+            {
+                this.planets[i].PlayerPlanet.AddTempHappiness(happiness, time);
+            }
         }
 
         public int CountResearch()
         {
-            throw new NotImplementedException();
+            return CountBuilt(BuildInfo.Build_ResearchLab);
         }
 
         public int CountSpeedster()
         {
-            throw new NotImplementedException();
+            return CountBuilt(BuildInfo.Build_Speedster);
+        }
+
+        // how many of this god's planets have the build standing on them
+        protected int CountBuilt(int buildId)
+        {
+            int count = 0;
+            for (int i = 0; i < this.numPlanets; i++)
+            {
+                if (this.planets[i].PlayerPlanet != null && this.planets[i].PlayerPlanet.IsBuilt(buildId))
+                {
+                    count++;
+                }
+            }
+            return count;
         }
 
         protected Color mapColour;
@@ -77,7 +105,16 @@ namespace Relativity
         protected int terraformLevel;
         public int TerraformLevel
         {
-            get { return this.terraformLevel; }
+            get
+            {
+                // each terraformer adds a level, and the player's inventions add theirs
+                int level = this.terraformLevel + CountBuilt(BuildInfo.Build_Terraformer);
+                if (this == RelativityGame.Gods[0])
+                {
+                    level += RelativityGame.CurrentFlowController.InventionFlags[InventionInfo.Invention_Terraforming];
+                }
+                return level;
+            }
         }
 
     }

@@ -16,5 +16,7 @@ namespace Relativity
         public const int Ship = 4;
         public const int Star = 2;
         public const int Wormhole = 3;
+        public const int SpaceTimeWave = 6;
+        public const int BlackHole = 7;
     }
 }

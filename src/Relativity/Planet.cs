@@ -15,6 +15,22 @@ namespace Relativity
 
         protected float battleTimer;
 
+        public Planet()
+        {
+            this.type = ObjectType.Planet;
+            this.objectFlags |= Object.Flag_LookAt;
+            this.ownerGod = -1;
+            this.isFixed = true;
+            this.radius = 5.0f;
+            this.mass = 5.0f;
+            this.habitableLevel = 0;
+            this.planetStar = new ObjectLink(null);
+            this.playerPlanet = null;
+            this.dockedListHead = null;
+            this.attackListHead = null;
+            this.battleTimer = BATTLE_STEP_TIME;
+        }
+
         public void AddAttackShip(Ship s)
         {
             if (this.attackListHead == null)
@@ -85,12 +101,25 @@ namespace Relativity
         public int HabitableLevel
         {
             get { return this.habitableLevel; }
+            set { this.habitableLevel = value; }
         }
 
         protected ObjectLink planetStar;
         public ObjectLink PlanetStar
         {
             get { return this.planetStar; }
+            set { this.planetStar = value; }
+        }
+
+        // a free planet shows how hard it is to live on: the harder, the darker
+        public override Color GetMapColor()
+        {
+            if (this.ownerGod >= 0)
+            {
+                return base.GetMapColor();
+            }
+            int shade = 230 - 50 * this.habitableLevel;
+            return new Color(shade, shade, shade, 255);
         }
 
         protected PlayerPlanet playerPlanet;

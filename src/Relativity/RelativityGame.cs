@@ -199,10 +199,61 @@ namespace Relativity
         public static Texture2D BlackImage;
         public static ParticleSystem BoosterParticles;
         public bool bRunLogo;
-        public static BuildInfo[] Builds;
+        // what a planet can build: the ships, then one-off builds that stand on the planet
+        public static BuildInfo[] Builds = new BuildInfo[]
+        {
+            new BuildInfo("Colony ship", 15000.0f, true),
+            new BuildInfo("Wave ship", 10000.0f, true),
+            new BuildInfo("Bomb", 20000.0f, true),
+            new BuildInfo("Wormhole ship", 25000.0f, true),
+            new BuildInfo("Research lab", 40000.0f, false),
+            new BuildInfo("Speedster", 40000.0f, false),
+            new BuildInfo("Work boost", 40000.0f, false),
+            new BuildInfo("Defence drone", 20000.0f, true),
+            new BuildInfo("Terraformer", 60000.0f, false)
+        };
+        // where to shoot at speed from 'from' to meet the target on its present course
         public static Vector2 CalculateProjectileDirection(Object target, Vector2 from, float speed)
         {
-            throw new NotImplementedException();
+            Vector2 delta = target.Position - from;
+            Vector2 v = target.Velocity;
+            float a = Vector2.Dot(v, v) - speed * speed;
+            float b = 2.0f * Vector2.Dot(delta, v);
+            float c = Vector2.Dot(delta, delta);
+            float t = -1.0f;
+            if (Math.Abs(a) < 0.0001f)
+            {
+                if (Math.Abs(b) > 0.0001f)
+                {
+                    t = -c / b;
+                }
+            }
+            else
+            {
+                float disc = b * b - 4.0f * a * c;
+                if (disc >= 0.0f)
+                {
+                    float root = (float)Math.Sqrt(disc);
+                    float t1 = (-b - root) / (2.0f * a);
+                    float t2 = (-b + root) / (2.0f * a);
+                    t = t1;
+                    if (t < 0.0f || (t2 > 0.0f && t2 < t))
+                    {
+                        t = t2;
+                    }
+                }
+            }
+
+            Vector2 dir = delta;
+            if (t > 0.0f)
+            {
+                dir = delta + v * t;
+            }
+            if (dir.Length() > 0.0001f)
+            {
+                dir.Normalize();
+            }
+            return dir;
         }
 
         public static Camera Camera;
@@ -225,9 +276,36 @@ namespace Relativity
 
         public static Texture2D DotImage;
         public static ParticleSystem ExplosionParticles;
+        // an object of the galaxy, or a ship docked at or attacking one of its planets
         public Object FindObject(int index)
         {
-            throw new NotImplementedException();
+            for (Object iter = Galaxies[0].HeavyObjectListHead; iter != null; iter = iter.Next)
+            {
+                if (iter.ObjIndex == index)
+                {
+                    return iter;
+                }
+
+                if (iter.Type == ObjectType.Planet)
+                {
+                    Planet plan = (Planet)iter;
+                    for (Ship s = plan.DockedListHead; s != null; s = s.NextDocked)
+                    {
+                        if (s.ObjIndex == index)
+                        {
+                            return s;
+                        }
+                    }
+                    for (Ship s = plan.AttackListHead; s != null; s = s.NextDocked)
+                    {
+                        if (s.ObjIndex == index)
+                        {
+                            return s;
+                        }
+                    }
+                }
+            }
+            return null;
         }
 
         public static Texture2D FlagImage;
@@ -241,9 +319,23 @@ namespace Relativity
         public static Galaxy[] Galaxies;
         public static Texture2D GalaxiesPic;
         public static Random GeneralRandom;
+        // green at rest, through yellow to red as time slows
         public static Color GetTimeColourFromGamma(float gamma)
         {
-            throw new NotImplementedException();
+            float t = (gamma - 1.0f) / 0.4f;
+            if (t < 0.0f)
+            {
+                t = 0.0f;
+            }
+            if (t > 1.0f)
+            {
+                t = 1.0f;
+            }
+            if (t < 0.5f)
+            {
+                return new Color((int)(80 + 350 * t), 230, 60, 255);
+            }
+            return new Color(255, (int)(230 - 400 * (t - 0.5f)), 60, 255);
         }
 
         public static God[] Gods;
@@ -278,13 +370,21 @@ namespace Relativity
 
         public static ParticleSystem HabitableParticles;
         public static float HUDLayer;
-        public static InventionInfo[] Inventions;
+        public static InventionInfo[] Inventions = new InventionInfo[]
+        {
+            new InventionInfo("Better engines", 40000.0f),
+            new InventionInfo("Better lasers", 40000.0f),
+            new InventionInfo("Better shields", 40000.0f),
+            new InventionInfo("Longer lifespan", 50000.0f),
+            new InventionInfo("Terraforming", 60000.0f)
+        };
         public static RelativityScreen MainScreen;
-        public NameGenerator NameGenerator;
-        public const int NUM_BUILDS = 0;
-        public const int NUM_PLANET_BUILD_FLAGS = 0;
+        public NameGenerator NameGenerator = new NameGenerator();
+        public const int NUM_BUILDS = 9;
+        public const int NUM_INVENTIONS = 5;
+        public const int NUM_PLANET_BUILD_FLAGS = 2;
         public static int[] Options;
-        public const int PBF2_WORK_BOOST = 0;
+        public const int PBF2_WORK_BOOST = 1;
         public static Color POPUP_COLOR;
         public static Texture2D PressStart;
         public void Purchase()
@@ -298,18 +398,75 @@ namespace Relativity
 
         public static Vector2 ReadVector2(StreamReader sr)
         {
-            throw new NotImplementedException();
+            float x = (float)Convert.ToDouble(sr.ReadLine(), CultureInfo.InvariantCulture);
+            float y = (float)Convert.ToDouble(sr.ReadLine(), CultureInfo.InvariantCulture);
+            return new Vector2(x, y);
         }
 
+        public const int HUD_CIRCLE_SEGMENTS = 32;
+        private static SpriteEffect spriteEffect;
+
+        // a disc with the effect's texture at the top right, under the planet count; the effect is applied already
         public static void RenderHudCircle(BasicEffect effect)
         {
-            throw new NotImplementedException();
+            Vector3 centre = new Vector3(-17.4f, 9.6f, 0.0f);
+            float r = 1.6f;
+            VertexPositionTexture[] disc = new VertexPositionTexture[HUD_CIRCLE_SEGMENTS * 3];
+            for (int i = 0; i < HUD_CIRCLE_SEGMENTS; i++)
+            {
+                double a1 = i * Math.PI * 2 / HUD_CIRCLE_SEGMENTS;
+                double a2 = (i + 1) * Math.PI * 2 / HUD_CIRCLE_SEGMENTS;
+                Vector2 p1 = new Vector2((float)Math.Cos(a1), (float)Math.Sin(a1));
+                Vector2 p2 = new Vector2((float)Math.Cos(a2), (float)Math.Sin(a2));
+                disc[i * 3] = new VertexPositionTexture(centre, new Vector2(0.5f, 0.5f));
+                disc[i * 3 + 1] = new VertexPositionTexture(centre + new Vector3(p1.X * r, p1.Y * r, 0.0f),
+                    new Vector2(0.5f - p1.X * 0.5f, 0.5f - p1.Y * 0.5f));
+                disc[i * 3 + 2] = new VertexPositionTexture(centre + new Vector3(p2.X * r, p2.Y * r, 0.0f),
+                    new Vector2(0.5f - p2.X * 0.5f, 0.5f - p2.Y * 0.5f));
+            }
+
+            Device.RasterizerState = RasterizerState.CullNone;
+            Device.DrawUserPrimitives<VertexPositionTexture>(PrimitiveType.TriangleList, disc, 0, HUD_CIRCLE_SEGMENTS);
+
+            ResumeSpriteBatch();
+        }
+
+        // after 3D drawing inside an open Immediate SpriteBatch: its states and shader back on the device
+        public static void ResumeSpriteBatch()
+        {
+            if (spriteEffect == null)
+            {
+                spriteEffect = new SpriteEffect(Device);
+            }
+            Device.BlendState = BlendState.NonPremultiplied;
+            Device.DepthStencilState = DepthStencilState.None;
+            Device.RasterizerState = RasterizerState.CullCounterClockwise;
+            Device.SamplerStates[0] = SamplerState.LinearClamp;
+            spriteEffect.CurrentTechnique.Passes[0].Apply();
         }
 
         public static bool RequestExit;
+        // a new, empty world for a level: galaxy, gods, and the screen's hold on the old one let go
         public void Reset()
         {
-            throw new NotImplementedException();
+            if (Galaxies != null && Galaxies[0] != null)
+            {
+                for (Object iter = Galaxies[0].HeavyObjectListHead; iter != null; iter = iter.Next)
+                {
+                    iter.Cleanup();
+                }
+            }
+
+            Galaxies = new Galaxy[1];
+            Galaxies[0] = new Galaxy();
+
+            Gods = new God[2];
+            Gods[0] = new God();
+            Gods[1] = new Squishian();
+
+            MainScreen.Reset();
+            MainScreen.CurrentGalaxy = Galaxies[0];
+            MainScreen.Flags |= RelativityScreen.Flag_RenderContinuum | RelativityScreen.Flag_RenderMap;
         }
 
         public void SaveOptions()
@@ -339,7 +496,7 @@ namespace Relativity
         public static Texture2D StartButtonS;
         public void StartSingleMatch()
         {
-            MainScreen.Reset();
+            Reset();
             CurrentFlowController = new SingleMatchController();
             CurrentFlowController.RestartLevel();
             MainScreen.Flags |= RelativityScreen.Flag_RenderContinuum | RelativityScreen.Flag_RenderMap;
@@ -348,34 +505,49 @@ namespace Relativity
 
         public static StorageDevice StorageDevice;
         public static RelativityGame TheGame;
+        // seconds as m:ss, or h:mm:ss from an hour
         public static string TimeToString(float t)
         {
-            throw new NotImplementedException();
+            if (t < 0.0f)
+            {
+                t = 0.0f;
+            }
+            int total = (int)t;
+            int hours = total / 3600;
+            int minutes = (total / 60) % 60;
+            int seconds = total % 60;
+            if (hours > 0)
+            {
+                return hours + ":" + minutes.ToString("00", CultureInfo.InvariantCulture) + ":" +
+                    seconds.ToString("00", CultureInfo.InvariantCulture);
+            }
+            return minutes + ":" + seconds.ToString("00", CultureInfo.InvariantCulture);
         }
 
         public static void Write(StreamWriter sw, Vector2 v)
         {
-            throw new NotImplementedException();
+            Write(sw, v.X);
+            Write(sw, v.Y);
         }
 
         public static void Write(StreamWriter sw, bool v)
         {
-            throw new NotImplementedException();
+            sw.WriteLine(v.ToString(CultureInfo.InvariantCulture));
         }
 
         public static void Write(StreamWriter sw, float v)
         {
-            throw new NotImplementedException();
+            sw.WriteLine(v.ToString("R", CultureInfo.InvariantCulture));
         }
 
         public static void Write(StreamWriter sw, int v)
         {
-            throw new NotImplementedException();
+            sw.WriteLine(v.ToString(CultureInfo.InvariantCulture));
         }
 
         public static void Write(StreamWriter sw, string v)
         {
-            throw new NotImplementedException();
+            sw.WriteLine(v);
         }
 
         public static Texture2D XButtonS;

@@ -9,6 +9,11 @@ namespace Relativity
     {
         public const int MAX_AI_INFOS = 10;
 
+        public Squishian()
+        {
+            this.mapColour = new Color(110, 230, 70, 255);
+        }
+
         protected AIInfo[] aIInfo;
         public AIInfo[] AIInfo
         {

@@ -1,16 +1,16 @@
 using System;
-using System.Collections.Generic;
-using System.IO;
-using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.Audio;
-using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.Graphics;
-using Microsoft.Xna.Framework.Input;
 
 namespace Relativity
 {
     public class Star : Object
     {
-
+        public Star()
+        {
+            this.type = ObjectType.Star;
+            this.isFixed = true;
+            this.radius = 12.0f;
+            this.mass = 25.0f;
+            this.textureName = "Star";
+        }
     }
 }

@@ -669,6 +669,18 @@ namespace Relativity{
 		}
 		
 		public void RenderSelectedHUD(SpriteBatch spriteBatch, GameTime gameTime) {
+			int y = 80;
+			DrawLevel(spriteBatch, ref y, "Engines", enginesLevel);
+			DrawLevel(spriteBatch, ref y, "Lasers", lasersLevel);
+			DrawLevel(spriteBatch, ref y, "Shields", shipShieldingLevel);
+			DrawLevel(spriteBatch, ref y, "Lifespan", lifespanLevel);
+			
+			if(RelativityGame.MainScreen.FuelGauge != null){
+				RelativityGame.MainScreen.FuelGauge.Render(spriteBatch, gameTime);
+			}
+			if(RelativityGame.MainScreen.TimeGauge != null){
+				RelativityGame.MainScreen.TimeGauge.Render(spriteBatch, gameTime);
+			}
 		}
 		
 		public void CheckForAutoPilotLaunch(){

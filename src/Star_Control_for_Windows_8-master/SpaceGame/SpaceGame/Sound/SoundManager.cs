@@ -333,7 +333,16 @@ namespace Relativity
 		
 			public void PlayIntro(int idx)
         {
-
+			StopCommentry();
+			
+			if(RelativityGame.SOUND_OFF)
+			{
+				return;
+			}
+			
+			float v = (float)(RelativityGame.Options[2]-1) / 10;
+			SoundEffect intro = RelativityGame.TheGame.Content.Load<SoundEffect>(@"Content/Sounds/Commentry/intro" + idx);
+			playingCommentry = intro.Play(.6f * v, 0, 0, false);
         }
 		
 		public void RequestVoice(int idx)
