@@ -496,7 +496,7 @@ namespace Relativity
 
         protected static BasicEffect GetObjectEffect()
         {
-            if (objectEffect == null)
+            if (objectEffect == null || objectEffect.GraphicsDevice != RelativityGame.Device)
             {
                 objectEffect = new BasicEffect(RelativityGame.Device);
             }

@@ -153,7 +153,7 @@ namespace Relativity
             line[2] = new VertexPositionColor(tail - side, colour);
             line[3] = new VertexPositionColor(tail + side, colour);
 
-            if (lineEffect == null)
+            if (lineEffect == null || lineEffect.GraphicsDevice != RelativityGame.Device)
             {
                 lineEffect = new BasicEffect(RelativityGame.Device);
                 lineEffect.VertexColorEnabled = true;
