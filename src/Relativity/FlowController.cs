@@ -191,9 +191,11 @@ namespace Relativity
             return nearest;
         }
 
+        // a message popup was closed: the commentary it paused goes on, the music comes back up
         public void DoCloseInventPopup()
         {
-            throw new NotImplementedException();
+            RelativityGame.SoundManager.ResumeCommentry();
+            RelativityGame.SoundManager.ChangeVolume(0.45f);
         }
 
         public virtual void FillContextHint(TextPopup infoPop)

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Globalization;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
@@ -42,6 +43,36 @@ namespace Relativity
                     this.planets[this.numPlanets] = null;
                     return;
                 }
+            }
+        }
+
+        // the planets in their order, by index; FixLinks finds them once the objects are loaded
+        protected int[] planetIndices;
+
+        public void SaveData(StreamWriter sw)
+        {
+            RelativityGame.Write(sw, this.numPlanets);
+            for (int i = 0; i < this.numPlanets; i++)
+            {
+                RelativityGame.Write(sw, this.planets[i].ObjIndex);
+            }
+        }
+
+        public void LoadData(StreamReader sr)
+        {
+            this.numPlanets = Convert.ToInt32(sr.ReadLine(), CultureInfo.InvariantCulture);
+            this.planetIndices = new int[this.numPlanets];
+            for (int i = 0; i < this.numPlanets; i++)
+            {
+                this.planetIndices[i] = Convert.ToInt32(sr.ReadLine(), CultureInfo.InvariantCulture);
+            }
+        }
+
+        public void FixLinks()
+        {
+            for (int i = 0; i < this.numPlanets; i++)
+            {
+                this.planets[i] = (Planet)RelativityGame.TheGame.FindObject(this.planetIndices[i]);
             }
         }
 

@@ -264,14 +264,142 @@ namespace Relativity
         public static FlowController CurrentFlowController;
         public static bool DEV_SETUP;
         public static GraphicsDevice Device;
-        public static bool DoLoadGame(StorageDevice device, int slot, bool fromMain)
+        // the save file of a slot in the "SaveGames" container
+        protected static string SaveGameFileName(StorageDevice device, int slot)
         {
-            throw new NotImplementedException();
+            StorageContainer container = device.OpenContainer("SaveGames");
+            string fileName = Path.Combine(container.Path, "savegame" + slot + ".sav");
+            container.Dispose();
+            return fileName;
         }
 
         public static bool DoSaveGame(StorageDevice device, int slot)
         {
-            throw new NotImplementedException();
+            try
+            {
+                using (StreamWriter sw = new StreamWriter(SaveGameFileName(device, slot)))
+                {
+                    Write(sw, CurrentFlowController.GetSaveInfo());
+                    CurrentFlowController.SaveData(sw);
+
+                    Write(sw, TheGame.AIFileName);
+                    for (int i = 0; i < Gods.Length; i++)
+                    {
+                        Gods[i].SaveData(sw);
+                    }
+
+                    Write(sw, new Vector2(Camera.CameraLookAt.X, Camera.CameraLookAt.Z));
+                    Write(sw, Galaxies[0].TopCorner);
+                    Write(sw, Galaxies[0].BottomCorner);
+
+                    // objects fading out are leaving the galaxy (docked ones are saved by their planet)
+                    int count = 0;
+                    Object iter;
+                    for (iter = Galaxies[0].HeavyObjectListHead; iter != null; iter = iter.Next)
+                    {
+                        if (iter.FadeOutTime <= 0)
+                        {
+                            count++;
+                        }
+                    }
+                    Write(sw, count);
+                    for (iter = Galaxies[0].HeavyObjectListHead; iter != null; iter = iter.Next)
+                    {
+                        if (iter.FadeOutTime <= 0)
+                        {
+                            Write(sw, iter.Type);
+                            iter.SaveObjectData(sw);
+                        }
+                    }
+
+                    MainScreen.SaveData(sw);
+                }
+            }
+            catch
+            {
+                return false;
+            }
+            return true;
+        }
+
+        public static Object NewObjectOfType(int type)
+        {
+            switch (type)
+            {
+                case ObjectType.Planet:
+                    return new Planet();
+                case ObjectType.Star:
+                    return new Star();
+                case ObjectType.Wormhole:
+                    return new Wormhole();
+                case ObjectType.Ship:
+                    return new Ship();
+                case ObjectType.Debris:
+                    return new Debris();
+                case 6:
+                    return new SpaceTimeWave();
+                case 7:
+                    return new BlackHole();
+            }
+            return null;
+        }
+
+        public static bool DoLoadGame(StorageDevice device, int slot, bool fromMain)
+        {
+            string fileName = SaveGameFileName(device, slot);
+            if (!File.Exists(fileName))
+            {
+                return false;
+            }
+            try
+            {
+                using (StreamReader sr = new StreamReader(fileName))
+                {
+                    sr.ReadLine(); // the save's name
+                    if (fromMain)
+                    {
+                        TheGame.StartSingleMatch();
+                    }
+                    TheGame.Reset();
+                    CurrentFlowController.LoadData(sr);
+
+                    TheGame.AIFileName = sr.ReadLine();
+                    ((Squishian)Gods[1]).LoadAIInfo(TheGame.AIFileName);
+                    for (int i = 0; i < Gods.Length; i++)
+                    {
+                        Gods[i].LoadData(sr);
+                    }
+
+                    Vector2 lookAt = ReadVector2(sr);
+                    Camera.CameraLookAt = new Vector3(lookAt.X, 0, lookAt.Y);
+                    Galaxies[0].TopCorner = ReadVector2(sr);
+                    Galaxies[0].BottomCorner = ReadVector2(sr);
+
+                    int count = Convert.ToInt32(sr.ReadLine(), CultureInfo.InvariantCulture);
+                    for (int i = 0; i < count; i++)
+                    {
+                        Object o = NewObjectOfType(Convert.ToInt32(sr.ReadLine(), CultureInfo.InvariantCulture));
+                        Galaxies[0].AddHeavyObject(o);
+                        o.LoadObjectData(sr);
+                    }
+                    for (Object iter = Galaxies[0].HeavyObjectListHead; iter != null; iter = iter.Next)
+                    {
+                        iter.FixLinks();
+                    }
+                    for (int i = 0; i < Gods.Length; i++)
+                    {
+                        Gods[i].FixLinks();
+                    }
+                    CurrentFlowController.FixLinks();
+
+                    MainScreen.LoadData(sr);
+                }
+            }
+            catch
+            {
+                return false;
+            }
+            return true;
         }
 
         public static Texture2D DotImage;
