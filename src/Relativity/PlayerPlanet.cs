@@ -51,6 +51,10 @@ namespace Relativity
             if (this.population > 0 && this.population < maxPopulation)
             {
                 this.population += this.population * POPULATION_GROWTH * GetHappinessAdjust() * (1.0f - this.population / maxPopulation) * elapsedSecs;
+                if (this.population > maxPopulation)
+                {
+                    this.population = maxPopulation;
+                }
             }
         }
 
