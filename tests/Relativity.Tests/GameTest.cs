@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
@@ -21,8 +22,13 @@ namespace Relativity.Tests
 
         // MonoGame DesktopGL keeps the keys that are down in Keyboard._keys (its window's list)
         private static readonly FieldInfo keysField = typeof(Keyboard).GetField("_keys", BindingFlags.Static | BindingFlags.NonPublic);
+        // a disposed game shuts OpenAL down but leaves this at Initialized, so the next game would get no sound
+        private static readonly FieldInfo soundStateField = typeof(SoundEffect).GetField("_systemState", BindingFlags.Static | BindingFlags.NonPublic);
         // Game.Tick runs as many updates as this holds target times
         private static readonly FieldInfo accumulatedField = typeof(Game).GetField("_accumulatedElapsedTime", BindingFlags.Instance | BindingFlags.NonPublic);
+        // ... to which it adds the real time since the last tick, unless the last tick is now
+        private static readonly FieldInfo previousTicksField = typeof(Game).GetField("_previousTicks", BindingFlags.Instance | BindingFlags.NonPublic);
+        private static readonly FieldInfo gameTimerField = typeof(Game).GetField("_gameTimer", BindingFlags.Instance | BindingFlags.NonPublic);
 
         protected RelativityGame game;
 
@@ -39,6 +45,15 @@ namespace Relativity.Tests
             // the game opens Content/ and content/ relative to its folder, as Program.Main sets it
             Directory.SetCurrentDirectory(AppContext.BaseDirectory);
             Guide.SimulateTrialMode = true;
+            // each test starts from the default options
+            File.Delete(RelativityGame.OptionsFileName());
+            Start();
+        }
+
+        // a new game, as at a start of the program
+        public void Start()
+        {
+            soundStateField.SetValue(null, Enum.Parse(soundStateField.FieldType, "NotInitialized"));
             game = new RelativityGame();
             // the list is the game window's: it exists once the game does
             KeyList().Clear();
@@ -51,6 +66,19 @@ namespace Relativity.Tests
             game.InactiveSleepTime = TimeSpan.Zero;
         }
 
+        // the game closed, a new one started
+        public void Restart()
+        {
+            game.Dispose();
+            Start();
+        }
+
+        // a private field of the game's objects, e.g. Field(game, "currentScreen")
+        public static object Field(object owner, string name)
+        {
+            return owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
+        }
+
         public static List<Keys> KeyList()
         {
             return (List<Keys>)keysField.GetValue(null);
@@ -59,6 +87,11 @@ namespace Relativity.Tests
         public void Frame()
         {
             accumulatedField.SetValue(game, game.TargetElapsedTime);
+            System.Diagnostics.Stopwatch timer = (System.Diagnostics.Stopwatch)gameTimerField.GetValue(game);
+            if (timer != null)
+            {
+                previousTicksField.SetValue(game, timer.Elapsed.Ticks);
+            }
             game.RunOneFrame();
         }
 
@@ -97,12 +130,12 @@ namespace Relativity.Tests
             Frame();
         }
 
-        // from the start: the logo runs out, Enter on "press start", the front-end menu has faded in
+        // from the start: A ends the logo, Enter on "press start", the front-end menu has faded in
         public void ToFrontEnd()
         {
-            Seconds(ImagePlayer.SHOW_TIME + 0.5f);
+            Press(Keys.Space);
             Press(Keys.Enter);
-            Seconds(2.5f);
+            Seconds(2.0f);
         }
 
         public virtual void Dispose()
