@@ -84,7 +84,8 @@ namespace Relativity
                     double angle = rand.NextDouble() * Math.PI * 2;
                     float orbit = 60.0f + 110.0f * (float)rand.NextDouble();
                     Vector2 pos = stars[i].Position + orbit * new Vector2((float)Math.Cos(angle), (float)Math.Sin(angle));
-                    if (pos.Length() < 60.0f || DistanceToNearest(pos, galaxy, ObjectType.Planet) < 45.0f)
+                    if (pos.Length() < 60.0f || Math.Abs(pos.X) > halfSize - 20.0f || Math.Abs(pos.Y) > halfSize - 20.0f ||
+                        DistanceToNearest(pos, galaxy, ObjectType.Planet) < 45.0f)
                     {
                         continue;
                     }

@@ -202,15 +202,15 @@ namespace Relativity
         // what a planet can build: the ships, then one-off builds that stand on the planet
         public static BuildInfo[] Builds = new BuildInfo[]
         {
-            new BuildInfo("Colony ship", 15000.0f, true),
-            new BuildInfo("Wave ship", 10000.0f, true),
-            new BuildInfo("Bomb", 20000.0f, true),
-            new BuildInfo("Wormhole ship", 25000.0f, true),
-            new BuildInfo("Research lab", 40000.0f, false),
-            new BuildInfo("Speedster", 40000.0f, false),
-            new BuildInfo("Work boost", 40000.0f, false),
-            new BuildInfo("Defence drone", 20000.0f, true),
-            new BuildInfo("Terraformer", 60000.0f, false)
+            new BuildInfo("Colony ship", 30000.0f, true),
+            new BuildInfo("Wave ship", 20000.0f, true),
+            new BuildInfo("Bomb", 30000.0f, true),
+            new BuildInfo("Wormhole ship", 40000.0f, true),
+            new BuildInfo("Research lab", 60000.0f, false),
+            new BuildInfo("Speedster", 60000.0f, false),
+            new BuildInfo("Work boost", 60000.0f, false),
+            new BuildInfo("Defence drone", 30000.0f, true),
+            new BuildInfo("Terraformer", 90000.0f, false)
         };
         // where to shoot at speed from 'from' to meet the target on its present course
         public static Vector2 CalculateProjectileDirection(Object target, Vector2 from, float speed)
@@ -500,11 +500,11 @@ namespace Relativity
         public static float HUDLayer;
         public static InventionInfo[] Inventions = new InventionInfo[]
         {
-            new InventionInfo("Better engines", 40000.0f),
-            new InventionInfo("Better lasers", 40000.0f),
-            new InventionInfo("Better shields", 40000.0f),
-            new InventionInfo("Longer lifespan", 50000.0f),
-            new InventionInfo("Terraforming", 60000.0f)
+            new InventionInfo("Better engines", 60000.0f),
+            new InventionInfo("Better lasers", 60000.0f),
+            new InventionInfo("Better shields", 60000.0f),
+            new InventionInfo("Longer lifespan", 75000.0f),
+            new InventionInfo("Terraforming", 90000.0f)
         };
         public static RelativityScreen MainScreen;
         public NameGenerator NameGenerator = new NameGenerator();
@@ -562,7 +562,7 @@ namespace Relativity
         // after 3D drawing inside an open Immediate SpriteBatch: its states and shader back on the device
         public static void ResumeSpriteBatch()
         {
-            if (spriteEffect == null)
+            if (spriteEffect == null || spriteEffect.GraphicsDevice != Device)
             {
                 spriteEffect = new SpriteEffect(Device);
             }
