@@ -1,3 +1,5 @@
+using System.IO;
+using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
 
@@ -5,12 +7,153 @@ namespace Relativity.Tests
 {
     public class Issue2Tests : GameTest
     {
-        [Fact]
-        public void P1_StartGoesFromPressStartToTheFrontEnd()
+        // a messenger that keeps the codes it is sent
+        private class Recorder : Messenger
         {
-            Assert.NotNull(RelativityGame.FrontScreen);
-            ToFrontEnd();
+            public int LastButton = -1;
+
+            public override void ButtonClicked(int button, Messenger clicker)
+            {
+                LastButton = button;
+            }
+        }
+
+        private void OpenMenuEntry(int downs)
+        {
+            for (int i = 0; i < downs; i++)
+            {
+                Press(Keys.Down);
+                Seconds(0.3f);
+            }
+            Press(Keys.Space);
+            Seconds(1.5f);
+        }
+
+        [Fact]
+        public void P1_StartOnPressStartPicksThePadAndReachesTheFrontEnd()
+        {
+            PressStartScreen pressStart = (PressStartScreen)Field(game, "currentScreen");
+            Assert.True(pressStart.fadeLevel > 100.0f);
+            Seconds(ImagePlayer.SHOW_TIME + 0.5f);
+            // the logo has run out: "press start" shows
+            Assert.True(pressStart.fadeLevel < 100.0f);
+            Assert.Null(RelativityGame.StorageDevice);
+
+            Press(Keys.Enter);
+            Seconds(1.5f);
+
+            Assert.Same(RelativityGame.FrontScreen, Field(game, "currentScreen"));
+            Assert.True(RelativityGame.FrontScreen.bFromStart);
             Assert.NotNull(RelativityGame.StorageDevice);
+        }
+
+        [Fact]
+        public void P2_BackOnTheMenuRunsTheLogoAndPressStartAgain()
+        {
+            ToFrontEnd();
+
+            Press(Keys.Back);
+
+            Assert.IsType<PressStartScreen>(Field(game, "currentScreen"));
+            ToFrontEnd();
+            Assert.Same(RelativityGame.FrontScreen, Field(game, "currentScreen"));
+        }
+
+        [Fact]
+        public void P3_OptionsChangeTheMusicVolumeAndAreReadAtTheNextStart()
+        {
+            ToFrontEnd();
+            OpenMenuEntry(1);
+            Assert.IsType<OptionsPopup>(Field(game, "optionsPopup"));
+
+            Press(Keys.Right);
+            Seconds(1.0f);
+            Assert.Equal(9, RelativityGame.Options[0]);
+            Assert.Equal(0.4f * 0.8f, RelativityGame.SoundManager.PlayingBackground.Volume, 3);
+
+            Press(Keys.Back);
+            Assert.Same(RelativityGame.FrontScreen, Field(game, "currentScreen"));
+
+            Restart();
+            Assert.Equal(9, RelativityGame.Options[0]);
+        }
+
+        [Fact]
+        public void P4_BuyOpensTheMarketplaceStaysInTrialAndReturnsToTheMenu()
+        {
+            int shown = Guide.MarketplaceShown;
+            ToFrontEnd();
+
+            OpenMenuEntry(2);
+
+            Assert.Equal(shown + 1, Guide.MarketplaceShown);
+            Assert.True(Guide.IsTrialMode);
+            Assert.Same(RelativityGame.FrontScreen, Field(game, "currentScreen"));
+        }
+
+        [Fact]
+        public void P5_ExitShowsTheAdvertFirstWhenTheOptionSaysSo()
+        {
+            RelativityGame.Options[3] = 1;
+            ToFrontEnd();
+
+            OpenMenuEntry(3);
+            Assert.NotNull(Field(game, "advertPlayer"));
+            Assert.False(RelativityGame.RequestExit);
+
+            Seconds(ImagePlayer.SHOW_TIME);
+            Assert.True(RelativityGame.RequestExit);
+        }
+
+        [Fact]
+        public void BuyIsSkippedOnTheMenuOutsideTrialMode()
+        {
+            ToFrontEnd();
+            Guide.SimulateTrialMode = false;
+
+            Assert.False(RelativityGame.FrontScreen.ShouldUseOpt(2));
+            Press(Keys.Down);
+            Seconds(0.3f);
+            Press(Keys.Down);
+
+            Assert.Equal(3, Field(RelativityGame.FrontScreen, "currentSelected"));
+        }
+
+        [Fact]
+        public void VolumesStayBetweenOneAndEleven()
+        {
+            OptionsPopup options = new OptionsPopup();
+
+            options.ChangeOption(2, 10);
+            Assert.Equal(11, RelativityGame.Options[2]);
+            options.ChangeOption(2, -20);
+            Assert.Equal(1, RelativityGame.Options[2]);
+        }
+
+        [Fact]
+        public void OptionsFileKeepsAllFiveOptions()
+        {
+            int[] saved = { 3, 4, 5, 1, 7 };
+            saved.CopyTo(RelativityGame.Options, 0);
+            game.SaveOptions();
+
+            RelativityGame.Options = null;
+            RelativityGame.ReadOptions();
+
+            Assert.Equal(saved, RelativityGame.Options);
+            Assert.Equal(5, File.ReadAllLines(RelativityGame.OptionsFileName()).Length);
+        }
+
+        [Fact]
+        public void PictureSendsContinueForAAndQuitForB()
+        {
+            Recorder recorder = new Recorder();
+
+            new ImagePlayer("FrontMenu/LogoPics", recorder, 0).PassButtonPress(0, null);
+            Assert.Equal((int)SingleMatchButtons.CONTINUE, recorder.LastButton);
+
+            new ImagePlayer("FrontMenu/LogoPics", recorder, 0).PassButtonPress(3, null);
+            Assert.Equal((int)SingleMatchButtons.QUIT, recorder.LastButton);
         }
     }
 }
