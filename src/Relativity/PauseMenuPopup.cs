@@ -48,7 +48,7 @@ namespace Relativity
             {
                 lines[i] = GetItemText(items[i]);
             }
-            SetCentreAndMargin(440, 190);
+            SetCentreAndMargin(440, 210);
 
             currentSelected = startSelection;
             if (currentSelected < 0 || currentSelected >= numSelections)

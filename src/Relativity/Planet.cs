@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Globalization;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
@@ -142,6 +143,92 @@ namespace Relativity
         {
             this.dockedListHead = UnlinkShip(this.dockedListHead, s);
             s.DockedWith = null;
+        }
+
+        public override void SaveObjectData(StreamWriter sw)
+        {
+            base.SaveObjectData(sw);
+
+            RelativityGame.Write(sw, this.habitableLevel);
+            RelativityGame.Write(sw, this.planetStar.Index);
+            RelativityGame.Write(sw, this.battleTimer);
+            RelativityGame.Write(sw, this.playerPlanet != null);
+            if (this.playerPlanet != null)
+            {
+                this.playerPlanet.SaveData(sw);
+            }
+            SaveShipList(sw, this.dockedListHead);
+            SaveShipList(sw, this.attackListHead);
+        }
+
+        // docked and attacking ships are off the galaxy's list, so they are saved with their planet
+        protected static void SaveShipList(StreamWriter sw, Ship head)
+        {
+            int count = 0;
+            Ship s;
+            for (s = head; s != null; s = s.NextDocked)
+            {
+                count++;
+            }
+            RelativityGame.Write(sw, count);
+            for (s = head; s != null; s = s.NextDocked)
+            {
+                s.SaveObjectData(sw);
+            }
+        }
+
+        protected static Ship LoadShipList(StreamReader sr)
+        {
+            int count = Convert.ToInt32(sr.ReadLine(), CultureInfo.InvariantCulture);
+            Ship[] ships = new Ship[count];
+            int i;
+            for (i = 0; i < count; i++)
+            {
+                ships[i] = new Ship();
+                ships[i].LoadObjectData(sr);
+            }
+            Ship head = null;
+            for (i = count - 1; i >= 0; i--)
+            {
+                head = LinkShip(head, ships[i]);
+            }
+            return head;
+        }
+
+        public override void LoadObjectData(StreamReader sr)
+        {
+            base.LoadObjectData(sr);
+
+            this.habitableLevel = Convert.ToInt32(sr.ReadLine(), CultureInfo.InvariantCulture);
+            this.planetStar.Index = Convert.ToInt32(sr.ReadLine(), CultureInfo.InvariantCulture);
+            this.battleTimer = (float)Convert.ToDouble(sr.ReadLine(), CultureInfo.InvariantCulture);
+            if (Convert.ToBoolean(sr.ReadLine(), CultureInfo.InvariantCulture))
+            {
+                this.playerPlanet = new PlayerPlanet(this);
+                this.playerPlanet.LoadData(sr);
+            }
+            this.dockedListHead = LoadShipList(sr);
+            for (Ship s = this.dockedListHead; s != null; s = s.NextDocked)
+            {
+                s.DockedWith = this;
+            }
+            this.attackListHead = LoadShipList(sr);
+        }
+
+        public override void FixLinks()
+        {
+            base.FixLinks();
+
+            this.planetStar.FixLink();
+            Ship s;
+            for (s = this.dockedListHead; s != null; s = s.NextDocked)
+            {
+                s.FixLinks();
+            }
+            for (s = this.attackListHead; s != null; s = s.NextDocked)
+            {
+                s.FixLinks();
+            }
         }
 
         public void SetPlayerPlanet()

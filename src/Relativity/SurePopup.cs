@@ -19,17 +19,20 @@ namespace Relativity
             lineFlags[0] |= TextPopup.TextLineFlag_Title;
             lineFlags[1] |= TextPopup.TextLineFlag_Title;
             AddText(text, 0);
-            lines[3] = "       Yes                  No";
+            // the answers on line 3, each after its button
+            string gap = "      ";
+            lines[3] = gap + "Yes" + gap + gap + "No";
+            int lineY = rectangle.Y + 20 + 2 * (RelativityGame.FontVedana22.LineSpacing + 5) + RelativityGame.FontVedana18.LineSpacing;
 
             Button yes = new Button(this);
             yes.Image = RelativityGame.AButtonS;
             AddButton(yes);
-            yes.Position = new Vector2(rectangle.X + 20, rectangle.Bottom - 70);
+            yes.Position = new Vector2(rectangle.X + 20, lineY);
 
             Button no = new Button(this);
             no.Image = RelativityGame.BButtonS;
             AddButton(no);
-            no.Position = new Vector2(rectangle.X + 200, rectangle.Bottom - 70);
+            no.Position = new Vector2(rectangle.X + 20 + RelativityGame.FontVedana18.MeasureString(gap + "Yes" + gap).X, lineY);
         }
 
         public override bool PassButtonPress(int button, GameTime gameTime)
