@@ -1,41 +1,57 @@
 using System;
-using System.Collections.Generic;
-using System.IO;
-using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.Audio;
-using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.Graphics;
-using Microsoft.Xna.Framework.Input;
 
 namespace Relativity
 {
-    public class BuildSelectionPopup : SelectionPopup
+    public class BuildSelectionPopup : WheelSelectionPopup
     {
+        protected BuildQueuePopup buildQueue;
+
         public BuildSelectionPopup(Planet planet, int max)
+            : base(planet, max)
         {
+            this.buildQueue = new BuildQueuePopup(this, max);
+            this.infoFileKind = "BuildText";
+            SetQueue(this.buildQueue, this.buildQueue.BuildIds);
         }
 
-        public void FillInfo()
+        public override void SetCentreAndMargin(int xmargin, int ymargin)
         {
-            throw new NotImplementedException();
+            base.SetCentreAndMargin(xmargin, ymargin);
+            this.buildQueue.SetTimeListDimensions(150);
         }
 
         public void FillList()
         {
-            throw new NotImplementedException();
+            this.Title = "Build";
+            this.numSelections = 0;
+            if (IsOwnPlanet())
+            {
+                for (int i = 0; i < RelativityGame.NUM_BUILDS; i++)
+                {
+                    if (this.planet.PlayerPlanet.CanBuild(i))
+                    {
+                        this.ids[this.numSelections] = i;
+                        this.lines[this.numSelections] = RelativityGame.Builds[i].ShortName;
+                        this.numSelections++;
+                    }
+                }
+            }
+
+            // the queue fills its times and then asks for the info text
+            this.buildQueue.FillList();
         }
 
-        protected Planet planet;
-        public Planet Planet
+        protected override void Choose()
         {
-            get { return this.planet; }
+            if (this.planet.PlayerPlanet.AddToBuildQueue(this.ids[this.currentSelected]))
+            {
+                RelativityGame.SoundManager.PlaySFX(SoundManager.SFX_POSITIVE, 0.2f);
+            }
+            else
+            {
+                RelativityGame.SoundManager.PlaySFX(SoundManager.SFX_NEGATIVE, 0.2f);
+            }
+            FillList();
         }
-
-        protected bool queueInControl;
-        public bool QueueInControl
-        {
-            set { this.queueInControl = value; }
-        }
-
     }
 }

@@ -428,6 +428,8 @@ namespace Relativity
             this.isLevelComplete = Convert.ToBoolean(sr.ReadLine(), CultureInfo.InvariantCulture);
             this.isLevelFailed = Convert.ToBoolean(sr.ReadLine(), CultureInfo.InvariantCulture);
             LoadInventionData(sr);
+            // the loaded level is played, not changed for a new one
+            this.bChangeLevel = false;
         }
 
         public virtual void MenuOpened(Popup newMenu)

@@ -1,41 +1,49 @@
 using System;
-using System.Collections.Generic;
-using System.IO;
-using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.Audio;
-using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.Graphics;
-using Microsoft.Xna.Framework.Input;
 
 namespace Relativity
 {
-    public class InventionSelectionPopup : SelectionPopup
+    public class InventionSelectionPopup : WheelSelectionPopup
     {
+        protected InventionQueuePopup inventionQueue;
+
         public InventionSelectionPopup(Planet planet, int max)
+            : base(planet, max)
         {
+            this.inventionQueue = new InventionQueuePopup(this, max);
+            this.infoFileKind = "InventedText";
+            SetQueue(this.inventionQueue, this.inventionQueue.InventionIds);
         }
 
-        public void FillInfo()
+        public override void SetCentreAndMargin(int xmargin, int ymargin)
         {
-            throw new NotImplementedException();
+            base.SetCentreAndMargin(xmargin, ymargin);
+            this.inventionQueue.SetTimeListDimensions(150);
         }
 
         public void FillList()
         {
-            throw new NotImplementedException();
+            int[] levels = RelativityGame.CurrentFlowController.InventionFlags;
+            this.Title = "Invent";
+            this.numSelections = 0;
+            for (int i = 0; i < RelativityGame.NUM_INVENTIONS && IsOwnPlanet(); i++)
+            {
+                if (RelativityGame.CurrentFlowController.CanInvent(i))
+                {
+                    this.ids[this.numSelections] = i;
+                    this.lines[this.numSelections] = RelativityGame.Inventions[i].ShortName + " (level " + (levels[i] + 1) + ")";
+                    this.numSelections++;
+                }
+            }
+
+            // the queue fills its times and then asks for the info text
+            this.inventionQueue.FillList();
         }
 
-        protected Planet planet;
-        public Planet Planet
+        protected override void Choose()
         {
-            get { return this.planet; }
+            RelativityGame.CurrentFlowController.AddToInventionQueue(this.ids[this.currentSelected]);
+            RelativityGame.SoundManager.PlaySFX(SoundManager.SFX_POSITIVE, 0.2f);
+            FillList();
         }
-
-        protected bool queueInControl;
-        public bool QueueInControl
-        {
-            set { this.queueInControl = value; }
-        }
-
     }
 }

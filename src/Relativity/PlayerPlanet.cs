@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Globalization;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
@@ -25,6 +26,8 @@ namespace Relativity
             set { this.launchTimer = value; }
         }
 
+        public const int MAX_BUILD_QUEUE = 10;
+
         public PlayerPlanet(Planet planet)
         {
             this.planet = planet;
@@ -32,6 +35,12 @@ namespace Relativity
             this.tempHappiness = 100;
             this.tempHappinessTime = 0;
             this.launchTimer = 0;
+
+            this.buildQueue = new int[MAX_BUILD_QUEUE];
+            this.numBuildQueue = 0;
+            this.buildWorkDone = new float[RelativityGame.NUM_BUILDS];
+            this.buildFlags = new int[RelativityGame.NUM_PLANET_BUILD_FLAGS];
+            RelativityGame.CurrentFlowController.GetStartBuildFlags(this.buildFlags);
         }
 
         public float MaxPopulation
@@ -56,6 +65,8 @@ namespace Relativity
                     this.population = maxPopulation;
                 }
             }
+
+            UpdateBuilds(elapsedSecs);
         }
 
         public void AddTempHappiness(int happiness, int time)
@@ -105,7 +116,181 @@ namespace Relativity
 
         public void RemoveFromBuildQueue(int queueIdx, int buildId)
         {
-            throw new NotImplementedException();
+            this.numBuildQueue--;
+            for (int i = queueIdx; i < this.numBuildQueue; i++)
+            {
+                this.buildQueue[i] = this.buildQueue[i + 1];
+            }
+
+            // the work done stays with the next one of its kind, if any
+            for (int i = 0; i < this.numBuildQueue; i++)
+            {
+                if (this.buildQueue[i] == buildId)
+                {
+                    return;
+                }
+            }
+            this.buildWorkDone[buildId] = 0;
+        }
+
+        public bool AddToBuildQueue(int buildId)
+        {
+            if (this.numBuildQueue >= MAX_BUILD_QUEUE)
+            {
+                return false;
+            }
+            this.buildQueue[this.numBuildQueue] = buildId;
+            this.numBuildQueue++;
+            return true;
+        }
+
+        public bool IsBuilt(int buildId)
+        {
+            return (this.buildFlags[0] & (1 << buildId)) != 0;
+        }
+
+        // a one-off build is offered until it is queued or stands on the planet
+        public bool CanBuild(int buildId)
+        {
+            if (RelativityGame.Builds[buildId].IsRepeatable)
+            {
+                return true;
+            }
+            for (int i = 0; i < this.numBuildQueue; i++)
+            {
+                if (this.buildQueue[i] == buildId)
+                {
+                    return false;
+                }
+            }
+            return !IsBuilt(buildId);
+        }
+
+        // work a second, as BuildQueuePopup.FillTime counts it
+        public float GetWorkRate()
+        {
+            float rate = this.population;
+            if (rate > 8000)
+            {
+                rate = 8000;
+            }
+            rate += 2000;
+            float factor = 0.8f;
+            if ((this.buildFlags[1] & RelativityGame.PBF2_WORK_BOOST) != 0)
+            {
+                factor += 0.4f;
+            }
+            factor *= GetHappinessAdjust();
+            return rate * factor;
+        }
+
+        protected void UpdateBuilds(float elapsedSecs)
+        {
+            if (this.numBuildQueue == 0)
+            {
+                return;
+            }
+            int buildId = this.buildQueue[0];
+            this.buildWorkDone[buildId] += GetWorkRate() * elapsedSecs;
+            if (this.buildWorkDone[buildId] >= RelativityGame.Builds[buildId].TimeToBuild)
+            {
+                this.buildWorkDone[buildId] = 0;
+                RemoveFromBuildQueue(0, buildId);
+                BuildFinished(buildId);
+            }
+        }
+
+        protected void BuildFinished(int buildId)
+        {
+            if (buildId <= BuildInfo.Build_WormholeShip)
+            {
+                NewDockedShip(buildId);
+            }
+            else if (buildId == BuildInfo.Build_DefenceDrone)
+            {
+                // on autopilot with no planet to go to, it stays around this one
+                Ship drone = NewDockedShip(Ship.ShipType_PlayerShip);
+                drone.LasersLevel = 1;
+                drone.OnAutoPilot = true;
+                drone.TargetPos = this.planet.Position;
+                drone.TargetSpeed = 0.5f * 55;
+                RelativityGame.Gods[this.planet.OwnerGod].NumDefenceDrones++;
+            }
+            else
+            {
+                this.buildFlags[0] |= 1 << buildId;
+                if (buildId == BuildInfo.Build_WorkBoost)
+                {
+                    this.buildFlags[1] |= RelativityGame.PBF2_WORK_BOOST;
+                }
+            }
+            RelativityGame.CurrentFlowController.BuildFinished(buildId);
+        }
+
+        public void SaveData(StreamWriter sw)
+        {
+            RelativityGame.Write(sw, this.population);
+            RelativityGame.Write(sw, this.tempHappiness);
+            RelativityGame.Write(sw, this.tempHappinessTime);
+            RelativityGame.Write(sw, this.launchTimer);
+            SaveBuildData(sw);
+        }
+
+        public void LoadData(StreamReader sr)
+        {
+            this.population = (float)Convert.ToDouble(sr.ReadLine(), CultureInfo.InvariantCulture);
+            this.tempHappiness = (float)Convert.ToDouble(sr.ReadLine(), CultureInfo.InvariantCulture);
+            this.tempHappinessTime = (float)Convert.ToDouble(sr.ReadLine(), CultureInfo.InvariantCulture);
+            this.launchTimer = (float)Convert.ToDouble(sr.ReadLine(), CultureInfo.InvariantCulture);
+            LoadBuildData(sr);
+        }
+
+        public void SaveBuildData(StreamWriter sw)
+        {
+            int i;
+            RelativityGame.Write(sw, this.numBuildQueue);
+            for (i = 0; i < this.numBuildQueue; i++)
+            {
+                RelativityGame.Write(sw, this.buildQueue[i]);
+            }
+            for (i = 0; i < RelativityGame.NUM_BUILDS; i++)
+            {
+                RelativityGame.Write(sw, this.buildWorkDone[i]);
+            }
+            for (i = 0; i < RelativityGame.NUM_PLANET_BUILD_FLAGS; i++)
+            {
+                RelativityGame.Write(sw, this.buildFlags[i]);
+            }
+        }
+
+        public void LoadBuildData(StreamReader sr)
+        {
+            int i;
+            this.numBuildQueue = Convert.ToInt32(sr.ReadLine(), CultureInfo.InvariantCulture);
+            for (i = 0; i < this.numBuildQueue; i++)
+            {
+                this.buildQueue[i] = Convert.ToInt32(sr.ReadLine(), CultureInfo.InvariantCulture);
+            }
+            for (i = 0; i < RelativityGame.NUM_BUILDS; i++)
+            {
+                this.buildWorkDone[i] = (float)Convert.ToDouble(sr.ReadLine(), CultureInfo.InvariantCulture);
+            }
+            for (i = 0; i < RelativityGame.NUM_PLANET_BUILD_FLAGS; i++)
+            {
+                this.buildFlags[i] = Convert.ToInt32(sr.ReadLine(), CultureInfo.InvariantCulture);
+            }
+        }
+
+        protected Ship NewDockedShip(int shipType)
+        {
+            Ship ship = new Ship();
+            ship.ShipType = shipType;
+            ship.TextureName = "ships/ship" + (shipType + 1);
+            ship.LoadRelativityContent();
+            ship.OwnerGod = this.planet.OwnerGod;
+            UpdateShipLevels(ship);
+            this.planet.AddDockedShip(ship);
+            return ship;
         }
 
         public void RenderSelectedHUD(SpriteBatch spriteBatch, GameTime gameTime)
@@ -131,6 +316,13 @@ namespace Relativity
                 ((Squishian)RelativityGame.Gods[1]).UpdateShipLevels(ship);
                 return;
             }
+
+            // the player's ships leave with what has been invented so far
+            int[] levels = RelativityGame.CurrentFlowController.InventionFlags;
+            ship.EnginesLevel = Math.Max(ship.EnginesLevel, levels[InventionInfo.Invention_Engines]);
+            ship.LasersLevel = Math.Max(ship.LasersLevel, levels[InventionInfo.Invention_Lasers]);
+            ship.ShipShieldingLevel = Math.Max(ship.ShipShieldingLevel, levels[InventionInfo.Invention_Shields]);
+            ship.LifespanLevel = Math.Max(ship.LifespanLevel, levels[InventionInfo.Invention_Lifespan]);
         }
 
     }

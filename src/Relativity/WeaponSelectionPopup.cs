@@ -1,24 +1,29 @@
 using System;
-using System.Collections.Generic;
-using System.IO;
-using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.Audio;
-using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.Graphics;
-using Microsoft.Xna.Framework.Input;
 
 namespace Relativity
 {
-    public class WeaponSelectionPopup : SelectionPopup
+    // the wave ships, bombs and wormhole ships docked at the planet: A launches one under control
+    public class WeaponSelectionPopup : WheelSelectionPopup
     {
         public WeaponSelectionPopup(Planet planet, int max)
+            : base(planet, max)
         {
         }
 
         public void FillList()
         {
-            throw new NotImplementedException();
+            this.Title = "Weapons";
+            ListDockedShips(true);
         }
 
+        protected override string InfoText()
+        {
+            if (this.currentSelected < 0 || this.currentSelected >= this.numSelections)
+            {
+                return "No weapons are docked here: build wave ships, bombs and wormhole ships first.";
+            }
+            // the weapon ships share their build id with their ship type
+            return ReadInfoText("BuildText", this.ships[this.currentSelected].ShipType);
+        }
     }
 }
