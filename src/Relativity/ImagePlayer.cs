@@ -36,9 +36,14 @@ namespace Relativity
 
         public override bool PassButtonPress(int button, GameTime gameTime)
         {
-            if (!this.finished && (button == 0 || button == 3))
+            if (!this.finished && button == 0)
             {
-                Finish(button == 0 ? 5 : 3);
+                Finish(5);
+                return false;
+            }
+            if (!this.finished && button == 3)
+            {
+                Finish(3);
                 return false;
             }
 
