@@ -271,8 +271,16 @@ namespace Relativity
             while (docked != null)
             {
                 Ship nextDocked = docked.NextDocked;
-                docked.Position = this.position;
-                docked.CheckForAutoPilotLaunch();
+                if (docked.bShipDestroyed)
+                {
+                    // a wave ship goes off from where it is docked
+                    RemoveDockedShip(docked);
+                }
+                else
+                {
+                    docked.Position = this.position;
+                    docked.CheckForAutoPilotLaunch();
+                }
                 docked = nextDocked;
             }
 

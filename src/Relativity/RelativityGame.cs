@@ -500,11 +500,11 @@ namespace Relativity
         public static float HUDLayer;
         public static InventionInfo[] Inventions = new InventionInfo[]
         {
-            new InventionInfo("Better engines", 60000.0f),
-            new InventionInfo("Better lasers", 60000.0f),
-            new InventionInfo("Better shields", 60000.0f),
-            new InventionInfo("Longer lifespan", 75000.0f),
-            new InventionInfo("Terraforming", 90000.0f)
+            new InventionInfo("Better engines", 30000.0f),
+            new InventionInfo("Better lasers", 30000.0f),
+            new InventionInfo("Better shields", 30000.0f),
+            new InventionInfo("Longer lifespan", 40000.0f),
+            new InventionInfo("Terraforming", 45000.0f)
         };
         public static RelativityScreen MainScreen;
         public NameGenerator NameGenerator = new NameGenerator();
