@@ -231,6 +231,25 @@ namespace Relativity.Tests
         }
 
         [Fact]
+        public void LoadFromTheFrontEndStartsTheMatchOnTheSavedWorld()
+        {
+            StartMatch();
+            Ship ship = Screen.ControlledShip;
+            ship.Position += new Vector2(100.0f, 0.0f);
+            Assert.True(RelativityGame.DoSaveGame(RelativityGame.StorageDevice, 4));
+            Dictionary<int, string> saved = World();
+
+            game.GotoFrontEnd();
+            Frame();
+            Assert.True(RelativityGame.DoLoadGame(RelativityGame.StorageDevice, 4, true));
+            Assert.Same(Screen, Field(game, "currentScreen"));
+            Assert.Equal(saved, World());
+            Frames(2);
+            Assert.Equal(ship.ObjIndex, Screen.ControlledShip.ObjIndex);
+            Assert.NotNull(RelativityGame.TheGame.FindObject(ship.ObjIndex));
+        }
+
+        [Fact]
         public void C8_TipPausesAndItsContinueAnswersOnlyAfterItsDelay()
         {
             StartMatch();
