@@ -77,7 +77,7 @@ namespace Relativity
             }
         }
 
-        public void Close()
+        protected void Close()
         {
             RelativityGame.MainScreen.PausePopup = null;
             RelativityGame.MainScreen.Flags &= ~RelativityScreen.Flag_Paused;

@@ -322,7 +322,7 @@ namespace Relativity
             return true;
         }
 
-        public static Object NewObjectOfType(int type)
+        protected static Object NewObjectOfType(int type)
         {
             switch (type)
             {
@@ -379,6 +379,7 @@ namespace Relativity
                     for (int i = 0; i < count; i++)
                     {
                         Object o = NewObjectOfType(Convert.ToInt32(sr.ReadLine(), CultureInfo.InvariantCulture));
+                        // added before its data, as adding resets the fade that the data brings back
                         Galaxies[0].AddHeavyObject(o);
                         o.LoadObjectData(sr);
                     }
