@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Input;
@@ -98,11 +99,22 @@ namespace Relativity.Tests
         public void P8_WavesLiftTheGridAndTheShipLaserAndFanfareFire()
         {
             StartMatch();
+            Press(Keys.Back);
+            Object forward = RelativityGame.Galaxies[0].HeavyObjectListHead;
+            while (forward.Next != null)
+            {
+                forward = forward.Next;
+            }
+            Assert.Equal(ObjectType.SpaceTimeWave, forward.Type);
+            Assert.Equal(38.5f, forward.Velocity.Length(), 2);
+
+            // the next wave without the three seconds' wait
+            typeof(Ship).GetField("timeTonextwave", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(ship, 0.0f);
             Press(Keys.Space);
-            Assert.Equal(1, Count(ObjectType.SpaceTimeWave));
+            Assert.Equal(2, Count(ObjectType.SpaceTimeWave));
 
             float highest = 0.0f;
-            for (int i = 0; i < 120; i++)
+            for (int i = 0; i < 100; i++)
             {
                 Frame();
                 highest = Math.Max(highest, Math.Abs(ship.Height));
@@ -122,18 +134,6 @@ namespace Relativity.Tests
             int particles = RelativityGame.HabitableParticles.NumParticles;
             Press(Keys.X);
             Assert.True(RelativityGame.HabitableParticles.NumParticles >= particles + 90);
-
-            Seconds(1.5f);
-            Press(Keys.Back);
-            bool forward = false;
-            for (Object o = RelativityGame.Galaxies[0].HeavyObjectListHead; o != null; o = o.Next)
-            {
-                if (o.Type == ObjectType.SpaceTimeWave && Math.Abs(o.Velocity.Length() - 38.5f) < 0.01f)
-                {
-                    forward = true;
-                }
-            }
-            Assert.True(forward);
         }
 
         [Fact]
@@ -220,8 +220,8 @@ namespace Relativity.Tests
             emitter.Update(Elapsed(0.5f), new Vector3(50.0f, 0.0f, 0.0f));
             Assert.InRange(explosions.NumParticles - before, 49, 50);
 
-            Seconds(2.1f);
-            Assert.True(explosions.NumParticles < 10);
+            explosions.Render(Elapsed(2.1f));
+            Assert.Equal(0, explosions.NumParticles);
         }
 
         [Fact]
