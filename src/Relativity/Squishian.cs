@@ -112,7 +112,9 @@ namespace Relativity
 
             if (target == null)
             {
-                // a defence drone keeps watch near the planet
+                // a defence drone keeps watch near the planet, its fuel and time lasting
+                ship.EnginesLevel = 3;
+                ship.LifespanLevel = 3;
                 double angle = RelativityGame.GeneralRandom.NextDouble() * Math.PI * 2;
                 Vector2 dir = new Vector2((float)Math.Cos(angle), (float)Math.Sin(angle));
                 SetAutoPilot(ship, null, plan.Position + dir * (plan.Radius + 40.0f));
