@@ -763,6 +763,10 @@ namespace Relativity
                                                             if (!this.popupListHead.PassButtonPress(0, gameTime))
                                                                 this.flags |= Flag_SkipFrameAPress;
                                                         }
+                                                        if (this.centralWheelMenu != null && (this.flags & Flag_BlockSelection) == 0)
+                                                        {
+                                                            this.centralWheelMenu.PassButtonPress(0, gameTime);
+                                                        }
                                                         if ((this.flags & Flag_SkipFrameAPress) != 0)
                                                             this.flags &= ~Flag_SkipFrameAPress;
                                                     }

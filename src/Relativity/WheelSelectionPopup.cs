@@ -197,14 +197,6 @@ namespace Relativity
 
         public override bool PassThumbStick(float X, float Y, bool bRight, GameTime gameTime)
         {
-            // the screen gives A only to its popup list, so the wheel's menus look for it here,
-            // in the frame's last call (A may launch a ship and close the wheel)
-            if (bRight && XInputHelper.GamePads[RelativityGame.ControllerIdx].APressed)
-            {
-                PassButtonPress((int)ButtonFunction.SF_A, gameTime);
-                return false;
-            }
-
             if (this.queueInControl)
             {
                 return this.queuePopup.PassThumbStick(X, Y, bRight, gameTime);
