@@ -117,8 +117,13 @@ namespace Relativity
                 ship.LifespanLevel = 3;
                 double angle = RelativityGame.GeneralRandom.NextDouble() * Math.PI * 2;
                 Vector2 dir = new Vector2((float)Math.Cos(angle), (float)Math.Sin(angle));
-                SetAutoPilot(ship, null, plan.Position + dir * (plan.Radius + 40.0f));
+                SetAutoPilot(ship, null, plan.Position + dir * (plan.Radius + 50.0f));
                 this.numDefenceDrones++;
+
+                // straight out towards its watch point: one launched at random could cross the planet and land
+                pp.Population -= 100;
+                ship.Launched();
+                ship.Launch(dir, 1.0f);
                 return;
             }
 
