@@ -293,19 +293,20 @@ namespace Relativity
             return ship;
         }
 
+        // bottom left: the controlled ship's levels are drawn top left
         public void RenderSelectedHUD(SpriteBatch spriteBatch, GameTime gameTime)
         {
             Vector2 textOrigin = new Vector2(0.0f, 0.0f);
             string text = "Population: " + (int)this.population + " million";
-            spriteBatch.DrawString(RelativityGame.FontVedana18, text, new Vector2(80, 80), Color.White,
+            spriteBatch.DrawString(RelativityGame.FontVedana18, text, new Vector2(80, 580), Color.White,
                 0.0f, textOrigin, 1.0f, SpriteEffects.None, RelativityGame.HUDLayer);
 
             text = "Holds: " + (int)MaxPopulation + " million";
-            spriteBatch.DrawString(RelativityGame.FontVedana18, text, new Vector2(80, 110), Color.White,
+            spriteBatch.DrawString(RelativityGame.FontVedana18, text, new Vector2(80, 610), Color.White,
                 0.0f, textOrigin, 1.0f, SpriteEffects.None, RelativityGame.HUDLayer);
 
             text = "Happiness: " + (int)(GetHappinessAdjust() * 100) + "%";
-            spriteBatch.DrawString(RelativityGame.FontVedana18, text, new Vector2(80, 140), Color.White,
+            spriteBatch.DrawString(RelativityGame.FontVedana18, text, new Vector2(80, 640), Color.White,
                 0.0f, textOrigin, 1.0f, SpriteEffects.None, RelativityGame.HUDLayer);
         }
 
