@@ -20,7 +20,7 @@ namespace Relativity
             this.buildQueue.SetTimeListDimensions(150);
         }
 
-        public void FillList()
+        public override void FillList()
         {
             this.Title = "Build";
             this.numSelections = 0;

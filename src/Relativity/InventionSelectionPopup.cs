@@ -20,7 +20,7 @@ namespace Relativity
             this.inventionQueue.SetTimeListDimensions(150);
         }
 
-        public void FillList()
+        public override void FillList()
         {
             int[] levels = RelativityGame.CurrentFlowController.InventionFlags;
             this.Title = "Invent";

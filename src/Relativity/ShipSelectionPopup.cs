@@ -19,7 +19,7 @@ namespace Relativity
             this.planetChoice = null;
         }
 
-        public void FillList()
+        public override void FillList()
         {
             this.Title = "Docked ships";
             ListDockedShips(false);

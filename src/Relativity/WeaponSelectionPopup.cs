@@ -10,7 +10,7 @@ namespace Relativity
         {
         }
 
-        public void FillList()
+        public override void FillList()
         {
             this.Title = "Weapons";
             ListDockedShips(true);

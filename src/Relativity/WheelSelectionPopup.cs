@@ -64,6 +64,9 @@ namespace Relativity
             }
         }
 
+        // the list, with its queue and times when it has one
+        public abstract void FillList();
+
         protected bool IsOwnPlanet()
         {
             return this.planet.OwnerGod == 0 && this.planet.PlayerPlanet != null;
@@ -222,6 +225,11 @@ namespace Relativity
 
         public override void Render(SpriteBatch spriteBatch, GameTime gameTime)
         {
+            if (this.queuePopup != null)
+            {
+                // the queue follows the planet while the menu is open: builds finish, times run down
+                FillList();
+            }
             base.Render(spriteBatch, gameTime);
             if (this.queuePopup != null)
             {

@@ -222,19 +222,39 @@ namespace Relativity.Tests
         }
 
         [Fact]
-        public void BuildWorkGoesAtTheRateTheQueueShows()
+        public void C3_TheOpenQueueFollowsThePlanetItsTimesRunDownAndARemovesTheBuildItsLineShows()
         {
             StartWithPlanets();
             PlayerPlanet pp = planets[0].PlayerPlanet;
-            // a full planet does not grow, so the rate holds over the second
+            // a full planet does not grow, so the rate holds
             pp.Population = pp.MaxPopulation;
-            pp.BuildFlags[1] |= RelativityGame.PBF2_WORK_BOOST;
-            pp.AddToBuildQueue(BuildInfo.Build_ResearchLab);
+            pp.AddToBuildQueue(BuildInfo.Build_ColonyShip);
+            pp.AddToBuildQueue(BuildInfo.Build_WaveShip);
+            pp.AddToBuildQueue(BuildInfo.Build_Bomb);
+            pp.AddToBuildQueue(BuildInfo.Build_WormholeShip);
+            BuildQueuePopup queue = (BuildQueuePopup)Field(OpenMenu(OpenWheel(planets[0]), Keys.D), "buildQueue");
+            TextPopup times = (TextPopup)Field(queue, "timeList");
 
-            pp.Update(1.0f);
+            // the colony ship at the head, 2.5 s from done
+            pp.BuildWorkDone[BuildInfo.Build_ColonyShip] = RelativityGame.Builds[BuildInfo.Build_ColonyShip].TimeToBuild - 2.5f * pp.GetWorkRate();
+            Frame();
+            Assert.Equal("0:02", times.Lines[1]);
+            Seconds(1.0f);
+            Assert.Equal("0:01", times.Lines[1]);
 
-            float rate = (Math.Min(pp.Population, 8000) + 2000) * 1.2f * pp.GetHappinessAdjust();
-            Assert.Equal(rate, pp.BuildWorkDone[BuildInfo.Build_ResearchLab], 1);
+            // it is built; its text is continued
+            Seconds(1.6f);
+            Assert.NotNull(screen.InventedPopup);
+            Seconds(2.0f);
+            Press(Keys.Space);
+
+            Press(Keys.D);
+            Press(Keys.S);
+            Assert.Equal(RelativityGame.Builds[BuildInfo.Build_Bomb].ShortName, queue.Lines[queue.CurrentSelected]);
+            Press(Keys.Space);
+            Assert.Equal(2, pp.NumBuildQueue);
+            Assert.Equal(BuildInfo.Build_WaveShip, pp.BuildQueue[0]);
+            Assert.Equal(BuildInfo.Build_WormholeShip, pp.BuildQueue[1]);
         }
 
         [Fact]
