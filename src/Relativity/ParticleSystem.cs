@@ -80,11 +80,6 @@ namespace Relativity
 
         protected abstract void InitializeSettings(ParticleSettings settings);
 
-        public int NumParticles
-        {
-            get { return this.numParticles; }
-        }
-
         // a new particle with the given velocity plus the settings' random part; none when the system is full
         public void AddParticle(Vector3 position, Vector3 velocity)
         {
@@ -136,7 +131,7 @@ namespace Relativity
 
             if (this.texture == null)
             {
-                this.texture = SoftTexture(this.content.Load<Texture2D>(this.settings.TextureName));
+                this.texture = this.content.Load<Texture2D>(this.settings.TextureName);
                 this.effect = new BasicEffect(this.game.GraphicsDevice);
                 this.effect.TextureEnabled = true;
                 this.effect.VertexColorEnabled = true;
@@ -181,38 +176,6 @@ namespace Relativity
                 this.vertices, 0, this.numParticles * 4, this.indices, 0, this.numParticles * 2);
 
             RelativityGame.ResumeSpriteBatch();
-        }
-
-        public const int SOFT_TEXTURE_SIZE = 32;
-
-        // the texture as a round blob that fades to its edge (the particle art is a blank square)
-        protected Texture2D SoftTexture(Texture2D source)
-        {
-            Color[] sourceData = new Color[source.Width * source.Height];
-            source.GetData<Color>(sourceData);
-
-            Color[] data = new Color[SOFT_TEXTURE_SIZE * SOFT_TEXTURE_SIZE];
-            float half = SOFT_TEXTURE_SIZE * 0.5f;
-            for (int y = 0; y < SOFT_TEXTURE_SIZE; y++)
-            {
-                for (int x = 0; x < SOFT_TEXTURE_SIZE; x++)
-                {
-                    Color c = sourceData[(y * source.Height / SOFT_TEXTURE_SIZE) * source.Width + x * source.Width / SOFT_TEXTURE_SIZE];
-                    float dx = (x + 0.5f - half) / half;
-                    float dy = (y + 0.5f - half) / half;
-                    float edge = 1.0f - (float)Math.Sqrt(dx * dx + dy * dy);
-                    if (edge < 0.0f)
-                    {
-                        edge = 0.0f;
-                    }
-                    c.A = (byte)(c.A * edge * edge);
-                    data[y * SOFT_TEXTURE_SIZE + x] = c;
-                }
-            }
-
-            Texture2D soft = new Texture2D(this.game.GraphicsDevice, SOFT_TEXTURE_SIZE, SOFT_TEXTURE_SIZE);
-            soft.SetData<Color>(data);
-            return soft;
         }
 
         protected void RemoveParticle(int i)

@@ -71,7 +71,7 @@ namespace Relativity.Tests
             ship.TimeRemaining = 35.0f;
             float fuel = ship.Fuel;
             float time = ship.TimeRemaining;
-            int particles = RelativityGame.BoosterParticles.NumParticles;
+            int particles = (int)Field(RelativityGame.BoosterParticles, "numParticles");
 
             Hold(Keys.W);
             Seconds(0.5f);
@@ -82,7 +82,7 @@ namespace Relativity.Tests
             Assert.True(ship.Velocity.Y < -30.0f);
             Assert.True(ship.Fuel < fuel);
             Assert.True(ship.TimeRemaining < time);
-            Assert.True(RelativityGame.BoosterParticles.NumParticles > particles);
+            Assert.True((int)Field(RelativityGame.BoosterParticles, "numParticles") > particles);
             Assert.NotNull(RelativityGame.MainScreen.FuelGauge);
             Assert.NotNull(RelativityGame.MainScreen.TimeGauge);
 
@@ -131,9 +131,9 @@ namespace Relativity.Tests
             Press(Keys.Y);
             Assert.NotNull(RelativityGame.Galaxies[0].ProjectileListHead);
 
-            int particles = RelativityGame.HabitableParticles.NumParticles;
+            int particles = (int)Field(RelativityGame.HabitableParticles, "numParticles");
             Press(Keys.X);
-            Assert.True(RelativityGame.HabitableParticles.NumParticles >= particles + 90);
+            Assert.True((int)Field(RelativityGame.HabitableParticles, "numParticles") >= particles + 90);
         }
 
         [Fact]
@@ -214,14 +214,14 @@ namespace Relativity.Tests
         {
             StartMatch();
             ParticleSystem explosions = RelativityGame.ExplosionParticles;
-            int before = explosions.NumParticles;
+            int before = (int)Field(explosions, "numParticles");
 
             ParticleEmitter emitter = new ParticleEmitter(explosions, 100.0f, Vector3.Zero);
             emitter.Update(Elapsed(0.5f), new Vector3(50.0f, 0.0f, 0.0f));
-            Assert.InRange(explosions.NumParticles - before, 49, 50);
+            Assert.InRange((int)Field(explosions, "numParticles") - before, 49, 50);
 
             explosions.Render(Elapsed(2.1f));
-            Assert.Equal(0, explosions.NumParticles);
+            Assert.Equal(0, (int)Field(explosions, "numParticles"));
         }
 
         [Fact]
