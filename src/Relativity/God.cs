@@ -14,7 +14,6 @@ namespace Relativity
             this.planets = new Planet[MAX_PLANETS];
             this.numPlanets = 0;
             this.numDefenceDrones = 0;
-            this.terraformLevel = 0;
             this.mapColour = new Color(90, 170, 255, 255);
         }
 
@@ -128,13 +127,12 @@ namespace Relativity
             get { return this.planets; }
         }
 
-        protected int terraformLevel;
         public int TerraformLevel
         {
             get
             {
                 // each terraformer adds a level, and the player's inventions add theirs
-                int level = this.terraformLevel + CountBuilt(BuildInfo.Build_Terraformer);
+                int level = CountBuilt(BuildInfo.Build_Terraformer);
                 if (this == RelativityGame.Gods[0])
                 {
                     level += RelativityGame.CurrentFlowController.InventionFlags[InventionInfo.Invention_Terraforming];
