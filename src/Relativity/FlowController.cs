@@ -466,6 +466,16 @@ namespace Relativity
         {
             // the HUD circle leaves the depth test on: text and popups drawn after must not be hidden
             RelativityGame.Device.DepthStencilState = DepthStencilState.None;
+
+            // the controlled ship's fuel and time
+            if (RelativityGame.MainScreen.FuelGauge != null)
+            {
+                RelativityGame.MainScreen.FuelGauge.Render(spriteBatch, gameTime);
+            }
+            if (RelativityGame.MainScreen.TimeGauge != null)
+            {
+                RelativityGame.MainScreen.TimeGauge.Render(spriteBatch, gameTime);
+            }
         }
 
         public virtual void RestartLevel()

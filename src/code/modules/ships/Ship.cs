@@ -674,13 +674,6 @@ namespace Relativity{
 			DrawLevel(spriteBatch, ref y, "Lasers", lasersLevel);
 			DrawLevel(spriteBatch, ref y, "Shields", shipShieldingLevel);
 			DrawLevel(spriteBatch, ref y, "Lifespan", lifespanLevel);
-			
-			if(RelativityGame.MainScreen.FuelGauge != null){
-				RelativityGame.MainScreen.FuelGauge.Render(spriteBatch, gameTime);
-			}
-			if(RelativityGame.MainScreen.TimeGauge != null){
-				RelativityGame.MainScreen.TimeGauge.Render(spriteBatch, gameTime);
-			}
 		}
 		
 		public void CheckForAutoPilotLaunch(){
