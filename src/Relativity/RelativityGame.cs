@@ -13,6 +13,76 @@ namespace Relativity
     {
         public const int NUM_OPTIONS = 5;
         public const string OPTIONS_FILE = "options.txt";
+        public const int NUM_BUILDS = 9;
+        public const int NUM_INVENTIONS = 5;
+        public const int NUM_PLANET_BUILD_FLAGS = 2;
+        public const int PBF2_WORK_BOOST = 1;
+        public const int HUD_CIRCLE_SEGMENTS = 32;
+
+        public static Texture2D AButtonS;
+        public static Texture2D Background;
+        public static Texture2D BButtonS;
+        public static Texture2D BlackImage;
+        public static ParticleSystem BoosterParticles;
+        // what a planet can build: the ships, then one-off builds that stand on the planet
+        public static BuildInfo[] Builds = new BuildInfo[]
+        {
+            new BuildInfo("Colony ship", 30000.0f, true),
+            new BuildInfo("Wave ship", 20000.0f, true),
+            new BuildInfo("Bomb", 30000.0f, true),
+            new BuildInfo("Wormhole ship", 40000.0f, true),
+            new BuildInfo("Research lab", 60000.0f, false),
+            new BuildInfo("Speedster", 60000.0f, false),
+            new BuildInfo("Work boost", 60000.0f, false),
+            new BuildInfo("Defence drone", 30000.0f, true),
+            new BuildInfo("Terraformer", 90000.0f, false)
+        };
+        public static Camera Camera;
+        public static Texture2D CentralWheel;
+        public static ContentManager ContentManager;
+        public static PlayerIndex ControllerIdx;
+        public static Texture2D ControllerPicture;
+        public static FlowController CurrentFlowController;
+        public static bool DEV_SETUP;
+        public static GraphicsDevice Device;
+        public static Texture2D DotImage;
+        public static ParticleSystem ExplosionParticles;
+        public static Texture2D FlagImage;
+        public static SpriteFont FontVedana14;
+        public static SpriteFont FontVedana18;
+        public static SpriteFont FontVedana22;
+        public static SpriteFont FontVedana30;
+        public static Texture2D FrontEndBackground;
+        public static Texture2D FrontEndBlank;
+        public static FrontEndScreen FrontScreen;
+        public static Galaxy[] Galaxies;
+        public static Texture2D GalaxiesPic;
+        public static Random GeneralRandom;
+        public static God[] Gods;
+        public static ParticleSystem HabitableParticles;
+        public static float HUDLayer;
+        public static InventionInfo[] Inventions = new InventionInfo[]
+        {
+            new InventionInfo("Better engines", 30000.0f),
+            new InventionInfo("Better lasers", 30000.0f),
+            new InventionInfo("Better shields", 30000.0f),
+            new InventionInfo("Longer lifespan", 40000.0f),
+            new InventionInfo("Terraforming", 45000.0f)
+        };
+        public static RelativityScreen MainScreen;
+        public static int[] Options;
+        public static Color POPUP_COLOR;
+        public static Texture2D PressStart;
+        private static SpriteEffect spriteEffect;
+        public static bool RequestExit;
+        public static bool SOUND_OFF;
+        public static SoundManager SoundManager;
+        public static Texture2D StartButtonS;
+        public static StorageDevice StorageDevice;
+        public static RelativityGame TheGame;
+        public static Texture2D XButtonS;
+        public static Texture2D YButtonS;
+        public static Texture2D YouAreHere;
 
         private GraphicsDeviceManager graphics;
         private SpriteBatch spriteBatch;
@@ -20,6 +90,9 @@ namespace Relativity
         private Screen currentScreen;
         private OptionsPopup optionsPopup;
         private ImagePlayer advertPlayer;
+        public string AIFileName;
+        public bool bRunLogo;
+        public NameGenerator NameGenerator = new NameGenerator();
 
         public RelativityGame()
         {
@@ -189,26 +262,6 @@ namespace Relativity
             }
         }
 
-        public static Texture2D AButtonS;
-        public string AIFileName;
-        public static Texture2D Background;
-        public static Texture2D BButtonS;
-        public static Texture2D BlackImage;
-        public static ParticleSystem BoosterParticles;
-        public bool bRunLogo;
-        // what a planet can build: the ships, then one-off builds that stand on the planet
-        public static BuildInfo[] Builds = new BuildInfo[]
-        {
-            new BuildInfo("Colony ship", 30000.0f, true),
-            new BuildInfo("Wave ship", 20000.0f, true),
-            new BuildInfo("Bomb", 30000.0f, true),
-            new BuildInfo("Wormhole ship", 40000.0f, true),
-            new BuildInfo("Research lab", 60000.0f, false),
-            new BuildInfo("Speedster", 60000.0f, false),
-            new BuildInfo("Work boost", 60000.0f, false),
-            new BuildInfo("Defence drone", 30000.0f, true),
-            new BuildInfo("Terraformer", 90000.0f, false)
-        };
         // where to shoot at speed from 'from' to meet the target on its present course
         public static Vector2 CalculateProjectileDirection(Object target, Vector2 from, float speed)
         {
@@ -253,14 +306,6 @@ namespace Relativity
             return dir;
         }
 
-        public static Camera Camera;
-        public static Texture2D CentralWheel;
-        public static ContentManager ContentManager;
-        public static PlayerIndex ControllerIdx;
-        public static Texture2D ControllerPicture;
-        public static FlowController CurrentFlowController;
-        public static bool DEV_SETUP;
-        public static GraphicsDevice Device;
         // the save file of a slot in the "SaveGames" container
         protected static string SaveGameFileName(StorageDevice device, int slot)
         {
@@ -333,9 +378,9 @@ namespace Relativity
                     return new Ship();
                 case ObjectType.Debris:
                     return new Debris();
-                case 6:
+                case ObjectType.SpaceTimeWave:
                     return new SpaceTimeWave();
-                case 7:
+                case ObjectType.BlackHole:
                     return new BlackHole();
             }
             return null;
@@ -400,8 +445,6 @@ namespace Relativity
             return true;
         }
 
-        public static Texture2D DotImage;
-        public static ParticleSystem ExplosionParticles;
         // an object of the galaxy, or a ship docked at or attacking one of its planets
         public Object FindObject(int index)
         {
@@ -434,17 +477,6 @@ namespace Relativity
             return null;
         }
 
-        public static Texture2D FlagImage;
-        public static SpriteFont FontVedana14;
-        public static SpriteFont FontVedana18;
-        public static SpriteFont FontVedana22;
-        public static SpriteFont FontVedana30;
-        public static Texture2D FrontEndBackground;
-        public static Texture2D FrontEndBlank;
-        public static FrontEndScreen FrontScreen;
-        public static Galaxy[] Galaxies;
-        public static Texture2D GalaxiesPic;
-        public static Random GeneralRandom;
         // green at rest, through yellow to red as time slows
         public static Color GetTimeColourFromGamma(float gamma)
         {
@@ -464,7 +496,6 @@ namespace Relativity
             return new Color(255, (int)(230 - 400 * (t - 0.5f)), 60, 255);
         }
 
-        public static God[] Gods;
         public void GotoFrontEnd()
         {
             CurrentFlowController = null;
@@ -494,25 +525,6 @@ namespace Relativity
             optionsPopup = new OptionsPopup();
         }
 
-        public static ParticleSystem HabitableParticles;
-        public static float HUDLayer;
-        public static InventionInfo[] Inventions = new InventionInfo[]
-        {
-            new InventionInfo("Better engines", 30000.0f),
-            new InventionInfo("Better lasers", 30000.0f),
-            new InventionInfo("Better shields", 30000.0f),
-            new InventionInfo("Longer lifespan", 40000.0f),
-            new InventionInfo("Terraforming", 45000.0f)
-        };
-        public static RelativityScreen MainScreen;
-        public NameGenerator NameGenerator = new NameGenerator();
-        public const int NUM_BUILDS = 9;
-        public const int NUM_INVENTIONS = 5;
-        public const int NUM_PLANET_BUILD_FLAGS = 2;
-        public static int[] Options;
-        public const int PBF2_WORK_BOOST = 1;
-        public static Color POPUP_COLOR;
-        public static Texture2D PressStart;
         public void Purchase()
         {
             if (Guide.IsTrialMode)
@@ -528,9 +540,6 @@ namespace Relativity
             float y = (float)Convert.ToDouble(sr.ReadLine(), CultureInfo.InvariantCulture);
             return new Vector2(x, y);
         }
-
-        public const int HUD_CIRCLE_SEGMENTS = 32;
-        private static SpriteEffect spriteEffect;
 
         // a disc with the effect's texture at the top right, under the planet count; the effect is applied already
         public static void RenderHudCircle(BasicEffect effect)
@@ -571,7 +580,6 @@ namespace Relativity
             spriteEffect.CurrentTechnique.Passes[0].Apply();
         }
 
-        public static bool RequestExit;
         // a new, empty world for a level: galaxy, gods, and the screen's hold on the old one let go
         public void Reset()
         {
@@ -617,9 +625,6 @@ namespace Relativity
             advertPlayer = new ImagePlayer("FrontMenu/AdvertPics", FrontScreen, 0);
         }
 
-        public static bool SOUND_OFF;
-        public static SoundManager SoundManager;
-        public static Texture2D StartButtonS;
         public void StartSingleMatch()
         {
             Reset();
@@ -629,8 +634,6 @@ namespace Relativity
             currentScreen = MainScreen;
         }
 
-        public static StorageDevice StorageDevice;
-        public static RelativityGame TheGame;
         // seconds as m:ss, or h:mm:ss from an hour
         public static string TimeToString(float t)
         {
@@ -675,9 +678,5 @@ namespace Relativity
         {
             sw.WriteLine(v);
         }
-
-        public static Texture2D XButtonS;
-        public static Texture2D YButtonS;
-        public static Texture2D YouAreHere;
     }
 }
