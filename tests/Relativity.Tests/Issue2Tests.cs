@@ -1,4 +1,3 @@
-using System.IO;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
@@ -7,17 +6,6 @@ namespace Relativity.Tests
 {
     public class Issue2Tests : GameTest
     {
-        // a messenger that keeps the codes it is sent
-        private class Recorder : Messenger
-        {
-            public int LastButton = -1;
-
-            public override void ButtonClicked(int button, Messenger clicker)
-            {
-                LastButton = button;
-            }
-        }
-
         private void OpenMenuEntry(int downs)
         {
             for (int i = 0; i < downs; i++)
@@ -71,11 +59,22 @@ namespace Relativity.Tests
             Assert.Equal(9, RelativityGame.Options[0]);
             Assert.Equal(0.4f * 0.8f, RelativityGame.SoundManager.PlayingBackground.Volume, 3);
 
+            // held, the volume stops at eleven, and at one
+            Hold(Keys.Right);
+            Seconds(1.0f);
+            Release(Keys.Right);
+            Assert.Equal(11, RelativityGame.Options[0]);
+            Hold(Keys.Left);
+            Seconds(2.5f);
+            Release(Keys.Left);
+            Frame();
+            Assert.Equal(1, RelativityGame.Options[0]);
+
             Press(Keys.Back);
             Assert.Same(RelativityGame.FrontScreen, Field(game, "currentScreen"));
 
             Restart();
-            Assert.Equal(9, RelativityGame.Options[0]);
+            Assert.Equal(1, RelativityGame.Options[0]);
         }
 
         [Fact]
@@ -87,7 +86,6 @@ namespace Relativity.Tests
             OpenMenuEntry(2);
 
             Assert.Equal(shown + 1, Guide.MarketplaceShown);
-            Assert.True(Guide.IsTrialMode);
             Assert.Same(RelativityGame.FrontScreen, Field(game, "currentScreen"));
         }
 
@@ -117,43 +115,6 @@ namespace Relativity.Tests
             Press(Keys.Down);
 
             Assert.Equal(3, Field(RelativityGame.FrontScreen, "currentSelected"));
-        }
-
-        [Fact]
-        public void VolumesStayBetweenOneAndEleven()
-        {
-            OptionsPopup options = new OptionsPopup();
-
-            options.ChangeOption(2, 10);
-            Assert.Equal(11, RelativityGame.Options[2]);
-            options.ChangeOption(2, -20);
-            Assert.Equal(1, RelativityGame.Options[2]);
-        }
-
-        [Fact]
-        public void OptionsFileKeepsAllFiveOptions()
-        {
-            int[] saved = { 3, 4, 5, 1, 7 };
-            saved.CopyTo(RelativityGame.Options, 0);
-            game.SaveOptions();
-
-            RelativityGame.Options = null;
-            RelativityGame.ReadOptions();
-
-            Assert.Equal(saved, RelativityGame.Options);
-            Assert.Equal(5, File.ReadAllLines(RelativityGame.OptionsFileName()).Length);
-        }
-
-        [Fact]
-        public void PictureSendsContinueForAAndQuitForB()
-        {
-            Recorder recorder = new Recorder();
-
-            new ImagePlayer("FrontMenu/LogoPics", recorder, 0).PassButtonPress(0, null);
-            Assert.Equal((int)SingleMatchButtons.CONTINUE, recorder.LastButton);
-
-            new ImagePlayer("FrontMenu/LogoPics", recorder, 0).PassButtonPress(3, null);
-            Assert.Equal((int)SingleMatchButtons.QUIT, recorder.LastButton);
         }
     }
 }

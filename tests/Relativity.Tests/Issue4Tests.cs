@@ -109,6 +109,22 @@ namespace Relativity.Tests
         }
 
         [Fact]
+        public void BOnTheAlienPictureQuitsToTheGalaxyView()
+        {
+            StartMatch();
+            FlyInto(ship, FreePlanet(), 10.0f);
+            Assert.IsType<ImagePlayer>(RelativityGame.MainScreen.PopupListHead);
+            RelativityGame.MainScreen.Flags &= ~RelativityScreen.Flag_RenderMap;
+            RelativityGame.SoundManager.PlayIntro(82);
+
+            Press(Keys.Back);
+
+            Assert.Null(RelativityGame.MainScreen.PopupListHead);
+            Assert.NotEqual(0, RelativityGame.MainScreen.Flags & RelativityScreen.Flag_RenderMap);
+            Assert.Null(Field(RelativityGame.SoundManager, "playingCommentry"));
+        }
+
+        [Fact]
         public void LandingOnAnOwnPlanetAddsPeopleAndTooFastBurnsUp()
         {
             StartMatch();
