@@ -19,7 +19,7 @@ namespace Relativity
         }
 
         // a campaign's tutorial may hold the player back; the base allows everything
-        public bool ActionAllowed(int a, int b)
+        public virtual bool ActionAllowed(int a, int b)
         {
             return true;
         }
@@ -448,7 +448,7 @@ namespace Relativity
         }
 
         // a campaign's tutorial may wait for this; the base has nothing to do
-        public void PlanetSelectClosed()
+        public virtual void PlanetSelectClosed()
         {
         }
 

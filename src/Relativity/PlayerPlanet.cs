@@ -206,7 +206,7 @@ namespace Relativity
             {
                 // on autopilot with no planet to go to, it stays around this one
                 Ship drone = NewDockedShip(Ship.ShipType_PlayerShip);
-                drone.LasersLevel = 1;
+                drone.LasersLevel = Math.Max(drone.LasersLevel, 1);
                 drone.OnAutoPilot = true;
                 drone.TargetPos = this.planet.Position;
                 drone.TargetSpeed = 0.5f * 55;

@@ -22,7 +22,7 @@ namespace Relativity
             this.timeLeft = time;
 
             int change = (int)(after - before);
-            if (change < 0)
+            if (after < before)
             {
                 this.text = "" + change;
                 this.textColor = Color.Red;

@@ -672,11 +672,11 @@ namespace Relativity
             for (i = 0; i < timeList.NumLines-1; i++) // couple will be unused but never mind
             {
                 string newLine = "";
-                if (i < plan.NumBuildQueue)
+                if (i < numSelections)
                 {
-                    float totBuild = RelativityGame.Builds[plan.BuildQueue[i]].TimeToBuild; // in seconds at 0.6 * work rate
-                    float workDone = plan.BuildWorkDone[plan.BuildQueue[i]]; // in seconds at 1.0 * work rate
-                    if (i > 0 && RelativityGame.Builds[plan.BuildQueue[i]].IsRepeatable)
+                    float totBuild = RelativityGame.Builds[buildIds[i]].TimeToBuild; // in seconds at 0.6 * work rate
+                    float workDone = plan.BuildWorkDone[buildIds[i]]; // in seconds at 1.0 * work rate
+                    if (i > 0 && RelativityGame.Builds[buildIds[i]].IsRepeatable)
                     {
                         workDone = 0; // repeatable such as probe build are pre-started ready for immediate launch
                     }

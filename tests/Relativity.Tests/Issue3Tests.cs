@@ -207,6 +207,15 @@ namespace Relativity.Tests
             RelativityGame.SoundManager.PlayIntro(82);
             Assert.Equal(SoundState.Stopped, first.State);
             Assert.NotSame(first, Field(RelativityGame.SoundManager, "playingCommentry"));
+
+            // a cross-fade to the other track called back before it is done: the match music plays on
+            SoundEffectInstance music = RelativityGame.SoundManager.PlayingBackground;
+            RelativityGame.SoundManager.PlayBackground(1, 1.0f, 0.4f);
+            Frame();
+            RelativityGame.SoundManager.PlayBackground(2, 1.0f, 0.4f);
+            Seconds(1.5f);
+            Assert.Same(music, RelativityGame.SoundManager.PlayingBackground);
+            Assert.Equal(SoundState.Playing, music.State);
         }
 
         [Fact]

@@ -11,6 +11,19 @@ namespace Relativity.Tests
         // stands in for a campaign's controller: it opens the menus and, unlike single match, launches no ship itself
         private class CampaignController : FlowController
         {
+            // a tutorial that holds back the builds, and counts the planet list's closes
+            public bool BuildsAllowed = true;
+            public int PlanetSelectCloses = 0;
+
+            public override bool ActionAllowed(int a, int b)
+            {
+                return BuildsAllowed || a != 1 || b != 5;
+            }
+
+            public override void PlanetSelectClosed()
+            {
+                PlanetSelectCloses++;
+            }
         }
 
         private RelativityScreen screen;
@@ -118,6 +131,7 @@ namespace Relativity.Tests
             Press(Keys.Back);
             Assert.Null(screen.PopupListHead);
             Assert.Null(screen.CentralWheelMenu);
+            Assert.Equal(2, ((CampaignController)RelativityGame.CurrentFlowController).PlanetSelectCloses);
         }
 
         [Fact]
@@ -139,6 +153,12 @@ namespace Relativity.Tests
 
             Press(Keys.Back);
             Assert.Null(screen.CentralWheelMenu);
+
+            // the campaign's controller decides what the wheel may open
+            ((CampaignController)RelativityGame.CurrentFlowController).BuildsAllowed = false;
+            wheel = OpenWheel(planets[0]);
+            Assert.Null(OpenMenu(wheel, Keys.D));
+            Assert.IsType<ShipSelectionPopup>(OpenMenu(wheel, Keys.A));
         }
 
         [Fact]
@@ -281,6 +301,7 @@ namespace Relativity.Tests
             PlayerPlanet pp = planets[0].PlayerPlanet;
             God player = RelativityGame.Gods[0];
             int level = player.TerraformLevel;
+            RelativityGame.CurrentFlowController.InventionFlags[InventionInfo.Invention_Lasers] = 2;
             pp.AddToBuildQueue(BuildInfo.Build_ResearchLab);
             pp.AddToBuildQueue(BuildInfo.Build_Terraformer);
             pp.AddToBuildQueue(BuildInfo.Build_DefenceDrone);
@@ -293,6 +314,8 @@ namespace Relativity.Tests
             Assert.Equal(level + 1, player.TerraformLevel);
             Assert.Equal(1, player.NumDefenceDrones);
             Assert.True(planets[0].DockedListHead.OnAutoPilot);
+            // the drone leaves with the lasers invented so far
+            Assert.Equal(2, planets[0].DockedListHead.LasersLevel);
         }
 
         [Fact]

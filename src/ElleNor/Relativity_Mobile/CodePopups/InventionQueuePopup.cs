@@ -191,10 +191,10 @@ namespace Relativity
             {
                 string low = "";
 
-                if (i < RelativityGame.CurrentFlowController.NumInventionQueue)
+                if (i < numSelections)
                 {
-                    float req = RelativityGame.Inventions[RelativityGame.CurrentFlowController.InventionQueue[i]].TimeToInvent;
-                    float done = RelativityGame.CurrentFlowController.InventionWorkDone[RelativityGame.CurrentFlowController.InventionQueue[i]];
+                    float req = RelativityGame.Inventions[inventionIds[i]].TimeToInvent;
+                    float done = RelativityGame.CurrentFlowController.InventionWorkDone[inventionIds[i]];
                     float largest = 0.0f;
 
                     for (int j = 0; j < RelativityGame.Gods[0].NumPlanets; j++)

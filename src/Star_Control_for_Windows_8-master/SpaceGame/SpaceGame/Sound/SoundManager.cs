@@ -287,6 +287,7 @@ namespace Relativity
 						changeVolume = vol;
 					}
 					totalFadeTime = -1;
+					requestedBackIdx = idx;
 					return;
 				}
 				totalFadeTime = fadetime;

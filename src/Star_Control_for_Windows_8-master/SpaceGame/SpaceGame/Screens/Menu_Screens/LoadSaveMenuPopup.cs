@@ -64,12 +64,13 @@ namespace Relativity
         }
         public void FillList(StorageDevice device)
         {
+            StorageContainer container = null;
             try
             {
 
                 string filename;
                 // Open the container for this title.
-                StorageContainer container = device.OpenContainer("SaveGames");
+                container = device.OpenContainer("SaveGames");
                 
                 for (int j = 0; j < numSelections; j++)
                 {
@@ -100,13 +101,17 @@ namespace Relativity
 
                 }
 
-				 container.Dispose();
-
-
             }
 			catch
                 
             {
+            }
+            finally
+            {
+                if (container != null)
+                {
+                    container.Dispose();
+                }
             }
         }
 
