@@ -1,12 +1,10 @@
 #region Using Statements
 using System;
-using System.Linq;
 using System.IO;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using Microsoft.Xna.Framework.Media;
 #endregion
 
 namespace Relativity{
@@ -37,7 +35,7 @@ namespace Relativity{
 		protected float fuelConsumptionPerSec;
 		protected float timeSpan;
 		protected float timeRemaining;
-		protected float timeTonextwave;
+		protected float timeToNextWave;
 		protected float timeToNextFanfare;
 		protected float maxEntryVelocityPerPower;
 		protected float shootTimer;
@@ -340,7 +338,7 @@ namespace Relativity{
 			mass = 0.2f;
 			radius = 3.0f;
 			
-			Type = 4;
+			Type = ObjectType.Ship;
 			dockedWith = null;
 			
 			enginePower = 30.0f;
@@ -354,7 +352,7 @@ namespace Relativity{
 			
 			maxEntryVelocityPerPower = 0.4f;
 			
-			timeTonextwave = -1;
+			timeToNextWave = -1;
 			timeToNextFanfare = -1.0f;
 			
 			strictTimer = 0;
@@ -389,7 +387,7 @@ namespace Relativity{
 			targetPlanet = new ObjectLink(null);
 			
 			CreateInfoString();
-			shipType = 0;
+			shipType = ShipType_PlayerShip;
 			
 			autoPlanetDir = new Vector2(0.0f);
 			updateAutoDirectionEvery = 0.1f;
@@ -699,7 +697,7 @@ namespace Relativity{
 				if(shipType == ShipType_PlayerShip){
 					if(thePlayerPlanet.Population <= 110){
 						if(ownerGod == 0){
-							RelativityGame.SoundManager.RequestVoice(11);
+							RelativityGame.SoundManager.RequestVoice(SoundManager.VOICE_NOTENOUGH);
 						}
 						return;
 					}
@@ -708,7 +706,7 @@ namespace Relativity{
 					Launched();
 					
 					if(ownerGod == 0){
-						RelativityGame.SoundManager.RequestVoice(12);
+						RelativityGame.SoundManager.RequestVoice(SoundManager.VOICE_SHIPLAUNCHED);
 					}
 				}
 				
@@ -768,7 +766,7 @@ namespace Relativity{
 			    delta.Normalize();
 				
 				if(lasersLevel > 1){
-				    delta = RelativityGame.CalculateProjectileDirection(nearestEnemyObject, position, 55.0f);
+				    delta = RelativityGame.CalculateProjectileDirection(nearestEnemyObject, position, SPEED_OF_LIGHT);
 				}
 				
 				ShootInDirection(delta);
@@ -830,17 +828,17 @@ namespace Relativity{
 					float avoidRange = 120.0f;
 				    float avoidDistance = 50.0f;
 			        
-					if(O.Type == 2){
+					if(O.Type == ObjectType.Star){
 						avoid = true;
 					}
 					
-					if(O.Type == 7){
+					if(O.Type == ObjectType.BlackHole){
 						avoid = true;
 						avoidRange = 1000.0f;
 						avoidDistance = 100;
 					}
 					
-					if(O.Type == 1){
+					if(O.Type == ObjectType.Planet){
 						avoid = true;
 						avoidRange = 70;
 						avoidDistance = 20;
@@ -881,8 +879,7 @@ namespace Relativity{
 			}
 			
 
-			Vector2 launchedDist = launchedPos - position;
-			float fromLaunch = launchedDist.Length();
+			float fromLaunch = (launchedPos - position).Length();
 			float fu = fuel / fuelCapacity;
 			bool refuelling = false;
 			if(fu < 0.55f){
@@ -910,7 +907,7 @@ namespace Relativity{
 			}
 			
 			Vector2 nVelocity = Velocity - autoPlanetDir * Vector2.Dot(autoPlanetDir, Velocity);
-			float velPlus = (float)Vector2.Dot(Velocity, autoPlanetDir);
+			float velPlus = Vector2.Dot(Velocity, autoPlanetDir);
 			
 			bool useInitForce = false;
 			if(enginesLevel > 1){
@@ -986,7 +983,7 @@ namespace Relativity{
 		}
 		
 		public override void Update(Object objectListHead, GameTime gameTime) {
-			if((RelativityGame.MainScreen.Flags & 2) != 0){
+			if((RelativityGame.MainScreen.Flags & RelativityScreen.Flag_Paused) != 0){
 				return;
 			}
 			
@@ -1007,8 +1004,8 @@ namespace Relativity{
 			
 			float elapsedProperSecs = elapsedSecs/gamma;
 			
-			if(timeTonextwave > 0){
-				timeTonextwave -= elapsedProperSecs;
+			if(timeToNextWave > 0){
+				timeToNextWave -= elapsedProperSecs;
 			}
 			
 			if(timeToNextFanfare > 0){
@@ -1023,8 +1020,7 @@ namespace Relativity{
 				shipBoostTimer -= elapsedProperSecs;
 				
 				if(shipBoostLoop == null){
-					float vol = 0.2f;
-					shipBoostLoop = RelativityGame.SoundManager.Sfxs[8].Play(vol, 0, 0, true);
+					shipBoostLoop = RelativityGame.SoundManager.Sfxs[SoundManager.SFX_ENGINEFIRING].Play(0.2f, 0, 0, true);
 				}
 			} else {
 				if(shipBoostLoop != null){
@@ -1202,13 +1198,13 @@ namespace Relativity{
 			Vector2 newVelocity = Position - star.Position;
 			newVelocity.Normalize();
 			
-			Velocity = newVelocity * 55 * 0.65f;
+			Velocity = newVelocity * SPEED_OF_LIGHT * 0.65f;
 			
 			for(int Cntr = 0; Cntr < 50; Cntr++){
 			    Vector3 pVel = new Vector3(Velocity.X, 1, Velocity.Y);
 				RelativityGame.HabitableParticles.AddParticle(star.RandomPointOnCirclePlusDist(2), pVel);
 			}
-			RelativityGame.SoundManager.PlaySFX(13, 0.15f);
+			RelativityGame.SoundManager.PlaySFX(SoundManager.SFX_SLOWDOWN, 0.15f);
 		}
 		
 		public virtual void PlanetCollision(Planet plan){
@@ -1228,11 +1224,11 @@ namespace Relativity{
 			}
 				
 			Vector2 joinVelocity = Velocity - plan.Velocity;
-			float velocity = joinVelocity.Length();
+			float joinSpeed = joinVelocity.Length();
 			
 			//Hit your own planet
 			if(plan.OwnerGod == ownerGod){
-				if(velocity > 30 + maxEntryVelocityPerPower*enginePower){
+				if(joinSpeed > 30 + maxEntryVelocityPerPower*enginePower){
 					BurnUp(plan);
 					return;
 				}
@@ -1242,16 +1238,16 @@ namespace Relativity{
 				CheckRemovedDefenceDrone();
 				if(RelativityGame.MainScreen.ControlledShip == this){
 					RelativityGame.MainScreen.ControlledShip = null;
-					RelativityGame.MainScreen.Flags &= ~16;
-					RelativityGame.MainScreen.Flags &= ~8;
+					RelativityGame.MainScreen.Flags &= ~RelativityScreen.Flag_BlockSelection;
+					RelativityGame.MainScreen.Flags &= ~RelativityScreen.Flag_LockLookAt;
 				}
 				
 				if(autoPilotMenuOpen) {
 					RelativityGame.MainScreen.EmptyPopupList();
 					RelativityGame.MainScreen.CameraPullObject = new ObjectLink(null);
 			    	RelativityGame.MainScreen.CameraPullRange = 100;
-					RelativityGame.MainScreen.Flags &= ~16;
-					RelativityGame.MainScreen.Flags &= ~8;
+					RelativityGame.MainScreen.Flags &= ~RelativityScreen.Flag_BlockSelection;
+					RelativityGame.MainScreen.Flags &= ~RelativityScreen.Flag_LockLookAt;
 					RelativityGame.MainScreen.CameraFadeInTime = 1.0f;
 					autoPilotMenuOpen = false;
 				}
@@ -1272,7 +1268,7 @@ namespace Relativity{
 			}
 				
 			if(plan.HabitableLevel <= RelativityGame.Gods[ownerGod].TerraformLevel && plan.OwnerGod < 0){
-				if(velocity > 30 + maxEntryVelocityPerPower*enginePower){
+				if(joinSpeed > 30 + maxEntryVelocityPerPower*enginePower){
 					BurnUp(plan);
 					return;
 				}
@@ -1286,16 +1282,16 @@ namespace Relativity{
 					
 					if(RelativityGame.MainScreen.ControlledShip == this){
 						RelativityGame.MainScreen.ControlledShip = null;
-						RelativityGame.MainScreen.Flags &= ~16;
-						RelativityGame.MainScreen.Flags &= ~8;
+						RelativityGame.MainScreen.Flags &= ~RelativityScreen.Flag_BlockSelection;
+						RelativityGame.MainScreen.Flags &= ~RelativityScreen.Flag_LockLookAt;
 					}
 					
 					if(autoPilotMenuOpen) {
 						RelativityGame.MainScreen.EmptyPopupList();
 						RelativityGame.MainScreen.CameraPullObject = new ObjectLink(null);
 				    	RelativityGame.MainScreen.CameraPullRange = 100;
-						RelativityGame.MainScreen.Flags &= ~16;
-						RelativityGame.MainScreen.Flags &= ~8;
+						RelativityGame.MainScreen.Flags &= ~RelativityScreen.Flag_BlockSelection;
+						RelativityGame.MainScreen.Flags &= ~RelativityScreen.Flag_LockLookAt;
 						autoPilotMenuOpen = false;
 						RelativityGame.MainScreen.CameraFadeInTime = 1.0f;
 					}
@@ -1338,16 +1334,16 @@ namespace Relativity{
 				CheckRemovedDefenceDrone();
 				if(RelativityGame.MainScreen.ControlledShip == this){
 					RelativityGame.MainScreen.ControlledShip = null;
-					RelativityGame.MainScreen.Flags &= ~16;
-					RelativityGame.MainScreen.Flags &= ~8;
+					RelativityGame.MainScreen.Flags &= ~RelativityScreen.Flag_BlockSelection;
+					RelativityGame.MainScreen.Flags &= ~RelativityScreen.Flag_LockLookAt;
 				}
 				
 				if(autoPilotMenuOpen) {
 					RelativityGame.MainScreen.EmptyPopupList();
 					RelativityGame.MainScreen.CameraPullObject = new ObjectLink(null);
 			    	RelativityGame.MainScreen.CameraPullRange = 100;
-					RelativityGame.MainScreen.Flags &= ~16;
-					RelativityGame.MainScreen.Flags &= ~8;
+					RelativityGame.MainScreen.Flags &= ~RelativityScreen.Flag_BlockSelection;
+					RelativityGame.MainScreen.Flags &= ~RelativityScreen.Flag_LockLookAt;
 					autoPilotMenuOpen = false;
 					RelativityGame.MainScreen.CameraFadeInTime = 1.0f;
 				}
@@ -1392,8 +1388,8 @@ namespace Relativity{
 			CheckRemovedDefenceDrone();
 			if(RelativityGame.MainScreen.ControlledShip == this){
 				RelativityGame.MainScreen.ControlledShip = null;
-				RelativityGame.MainScreen.Flags &= ~16;
-				RelativityGame.MainScreen.Flags &= ~8;
+				RelativityGame.MainScreen.Flags &= ~RelativityScreen.Flag_BlockSelection;
+				RelativityGame.MainScreen.Flags &= ~RelativityScreen.Flag_LockLookAt;
 				RelativityGame.CurrentFlowController.ShipDestroyed(this);
 			}
 			
@@ -1401,8 +1397,8 @@ namespace Relativity{
 				RelativityGame.MainScreen.EmptyPopupList();
 				RelativityGame.MainScreen.CameraPullObject = new ObjectLink(null);
 			    RelativityGame.MainScreen.CameraPullRange = 100;
-				RelativityGame.MainScreen.Flags &= ~16;
-				RelativityGame.MainScreen.Flags &= ~8;
+				RelativityGame.MainScreen.Flags &= ~RelativityScreen.Flag_BlockSelection;
+				RelativityGame.MainScreen.Flags &= ~RelativityScreen.Flag_LockLookAt;
 				autoPilotMenuOpen = false;
 				RelativityGame.MainScreen.CameraFadeInTime = 1.0f;
 			}
@@ -1425,8 +1421,8 @@ namespace Relativity{
 			CheckRemovedDefenceDrone();
 			if(RelativityGame.MainScreen.ControlledShip == this){
 				RelativityGame.MainScreen.ControlledShip = null;
-				RelativityGame.MainScreen.Flags &= ~16;
-				RelativityGame.MainScreen.Flags &= ~8;
+				RelativityGame.MainScreen.Flags &= ~RelativityScreen.Flag_BlockSelection;
+				RelativityGame.MainScreen.Flags &= ~RelativityScreen.Flag_LockLookAt;
 				RelativityGame.CurrentFlowController.ShipBurnedUp(this, plan);
 			}
 			
@@ -1434,8 +1430,8 @@ namespace Relativity{
 				RelativityGame.MainScreen.EmptyPopupList();
 				RelativityGame.MainScreen.CameraPullObject = new ObjectLink(null);
 			    RelativityGame.MainScreen.CameraPullRange = 100;
-				RelativityGame.MainScreen.Flags &= ~16;
-				RelativityGame.MainScreen.Flags &= ~8;
+				RelativityGame.MainScreen.Flags &= ~RelativityScreen.Flag_BlockSelection;
+				RelativityGame.MainScreen.Flags &= ~RelativityScreen.Flag_LockLookAt;
 				autoPilotMenuOpen = false;
 				RelativityGame.MainScreen.CameraFadeInTime = 1.0f;
 			}
@@ -1450,8 +1446,8 @@ namespace Relativity{
 			CheckRemovedDefenceDrone();
 			if(RelativityGame.MainScreen.ControlledShip == this){
 				RelativityGame.MainScreen.ControlledShip = null;
-				RelativityGame.MainScreen.Flags &= ~16;
-				RelativityGame.MainScreen.Flags &= ~8;
+				RelativityGame.MainScreen.Flags &= ~RelativityScreen.Flag_BlockSelection;
+				RelativityGame.MainScreen.Flags &= ~RelativityScreen.Flag_LockLookAt;
 				RelativityGame.CurrentFlowController.ShipOutOfFuel(this);
 			}
 			
@@ -1464,9 +1460,9 @@ namespace Relativity{
 		public void OutOfTime(){
 			if(shipType == ShipType_Bomb){
 				SpaceTimeWave newWave = new SpaceTimeWave();
-				newWave.WaveType = 2;
+				newWave.WaveType = SpaceTimeWave.WaveType_Outwards;
 				newWave.Velocity = new Vector2(0.0f);	
-				newWave.StengthAtCentre = 34;
+				newWave.StrengthAtCentre = 34;
 	
 				newWave.Position = position;
 				newWave.Setup();
@@ -1475,7 +1471,7 @@ namespace Relativity{
 				RelativityGame.Galaxies[0].AddHeavyObject(newWave);
 				
 				
-				RelativityGame.SoundManager.PlaySFX(1, 1.0f);
+				RelativityGame.SoundManager.PlaySFX(SoundManager.SFX_BOMB, 1.0f);
 				
 				//Once a bomb has detonated we want to get rid of it
 				Destroy(true);
@@ -1496,8 +1492,8 @@ namespace Relativity{
 			CheckRemovedDefenceDrone();
 			if(RelativityGame.MainScreen.ControlledShip == this){
 				RelativityGame.MainScreen.ControlledShip = null;
-				RelativityGame.MainScreen.Flags &= ~16;
-				RelativityGame.MainScreen.Flags &= ~8;
+				RelativityGame.MainScreen.Flags &= ~RelativityScreen.Flag_BlockSelection;
+				RelativityGame.MainScreen.Flags &= ~RelativityScreen.Flag_LockLookAt;
 				RelativityGame.CurrentFlowController.ShipOutOfTime(this);
 			}
 			
@@ -1533,11 +1529,11 @@ namespace Relativity{
 		
 		public override bool PassButtonPress(int button, GameTime gameTime) {
 			
-			if(button == 0 && timeTonextwave <= 0){
+			if(button == 0 && timeToNextWave <= 0){
 				SpaceTimeWave newWave = new SpaceTimeWave();
-				newWave.WaveType = 2;
+				newWave.WaveType = SpaceTimeWave.WaveType_Outwards;
 				newWave.Velocity = new Vector2(0.0f);	
-				newWave.StengthAtCentre = 30;
+				newWave.StrengthAtCentre = 30;
 	
 				newWave.Position = position;
 				newWave.Setup();
@@ -1545,11 +1541,11 @@ namespace Relativity{
 				
 				RelativityGame.Galaxies[0].AddHeavyObject(newWave);
 				
-				timeTonextwave = 3;
+				timeToNextWave = 3;
 			}
 			
 			if(button == 7 && timeToNextFanfare <= 0){
-			    RelativityGame.SoundManager.PlaySFX(3, 0.3f);
+			    RelativityGame.SoundManager.PlaySFX(SoundManager.SFX_FANFARE, 0.3f);
 			    Vector3 pVel = new Vector3(0.0f, 1.0f, 0.0f);
 			    for(int Cntr = 0; Cntr < 100; Cntr++){
 					RelativityGame.HabitableParticles.AddParticle(RandomPointOnCirclePlusDist(30), pVel);
@@ -1558,9 +1554,9 @@ namespace Relativity{
 			}
 			
 			//Rear wave
-			if(button == 3 && timeTonextwave <= 0){
+			if(button == 3 && timeToNextWave <= 0){
 				SpaceTimeWave newWave = new SpaceTimeWave();
-				newWave.WaveType = 1;
+				newWave.WaveType = SpaceTimeWave.WaveType_Forwards;
 				
 				double randDir = RelativityGame.GeneralRandom.NextDouble()*Math.PI*2;
 				float dirx = (float)Math.Cos(randDir);
@@ -1577,7 +1573,7 @@ namespace Relativity{
 				
 				RelativityGame.Galaxies[0].AddHeavyObject(newWave);
 				
-				timeTonextwave = 3;
+				timeToNextWave = 3;
 			}
 			
 			if(button == 5){
@@ -1617,7 +1613,7 @@ namespace Relativity{
 		public void SetAutoPilot(Planet plan){
 			onAutoPilot = true;
 			targetPlanet = new ObjectLink(plan);
-			targetSpeed = 0.5f*55;
+			targetSpeed = 0.5f*SPEED_OF_LIGHT;
 
 			if(autoPilotMenuOpen){
 				RelativityGame.MainScreen.EmptyPopupList();
@@ -1632,7 +1628,7 @@ namespace Relativity{
 			onAutoPilot = true;
 			targetPlanet = new ObjectLink(null);
 			targetPos = pos;
-			targetSpeed = 0.5f*55;
+			targetSpeed = 0.5f*SPEED_OF_LIGHT;
 			
 			if(autoPilotMenuOpen){
 				RelativityGame.MainScreen.EmptyPopupList();
@@ -1657,17 +1653,17 @@ namespace Relativity{
 			autoPilotMenuOpen = false;
 		}
 		
-		public override void HitByProjectile(Projectile Projectile){
+		public override void HitByProjectile(Projectile projectile){
 			if(shipType == ShipType_Wave){//Just finished a wave
 				return;
 			}
 			
-			if(Projectile.OwnerGod == ownerGod){//On the same side?
+			if(projectile.OwnerGod == ownerGod){//On the same side?
 				return;
 			}
 			
 			float beforeShield = currentShield;
-			currentShield -= Projectile.Damage;
+			currentShield -= projectile.Damage;
 			if(currentShield < 0){
 				Destroy(true);
 			}
@@ -1709,7 +1705,7 @@ namespace Relativity{
 					newProjectile.ProjectileColor = new Vector3((float)RelativityGame.GeneralRandom.NextDouble(), (float)RelativityGame.GeneralRandom.NextDouble(), (float)RelativityGame.GeneralRandom.NextDouble());
 					newProjectile.OwnerGod = ownerGod;
 					newProjectile.Position = position + dir*radius*1.1f;
-					newProjectile.Velocity = dir*55;
+					newProjectile.Velocity = dir*SPEED_OF_LIGHT;
 					newProjectile.Damage = laserPower;
 					
 					float speed = velocity.Length();
@@ -1743,7 +1739,7 @@ namespace Relativity{
 					
 					if(newProjectile.Position.X > min.X && newProjectile.Position.X < max.X &&
 						newProjectile.Position.Y > min.Y && newProjectile.Position.Y < max.Y){
-						RelativityGame.SoundManager.PlaySFX(10, 0.09f);
+						RelativityGame.SoundManager.PlaySFX(SoundManager.SFX_SHIPLASER, 0.09f);
 					}
 					
 					shootTimer = timeBetweenShots*0.7f;
@@ -1755,14 +1751,11 @@ namespace Relativity{
 		}
 		
 		protected void DoShooting(float X, float Y){
-			Vector2 dir = new Vector2(X, -Y);
-			
-			ShootInDirection(dir);
+			ShootInDirection(new Vector2(X, -Y));
 		}
 		
 		public void AddParticlesForBoost(Vector3 boostDir, float elapsedUncorrectedSecs){
-			float prev = velocity.Length();
-			if(prev > 38.5f){
+			if(velocity.Length() > 38.5f){
 				velocity.Normalize();
 				velocity *= 38.5f;
 			}
@@ -1789,7 +1782,7 @@ namespace Relativity{
 			
 			
 			Vector3 forwardsV = new Vector3(forwardsDirection.X, 0, forwardsDirection.Y);
-			Vector3 sideV = new Vector3(Velocity.X*speedModifier, 0, Velocity.Y*speedModifier);
+			Vector3 shipV = new Vector3(Velocity.X*speedModifier, 0, Velocity.Y*speedModifier);
 			
 			float comp = Vector3.Dot(boostDir, forwardsV);
 			if(comp < -0.1f){
@@ -1799,7 +1792,7 @@ namespace Relativity{
 					sPos -= forwardsV*0.7f*radius;
 					
 					while(mainBoostParticleTimer > 0){
-						use.AddParticle(sPos, -forwardsV*10 + sideV*0.5f);
+						use.AddParticle(sPos, -forwardsV*10 + shipV*0.5f);
 						mainBoostParticleTimer -= mainBoostParticleRate/(-comp);
 					}
 				}
@@ -1810,20 +1803,19 @@ namespace Relativity{
 					sPos += forwardsV*0.7f*radius;
 					
 					while(reverseBoostParticleTimer > 0){
-						use.AddParticle(sPos, forwardsV*10 + sideV);
+						use.AddParticle(sPos, forwardsV*10 + shipV);
 						reverseBoostParticleTimer -= otherBoostParticleRate/comp;
 					}
 				}
 				
 				if(enginesLevel >= 2 && comp > 0.5f){
-				    float s = velocity.Length();
-				    if(s > 33){
+				    if(velocity.Length() > 33){
 				        velocity.Normalize();
 				        velocity *= 33;
 					    for(int Cntr = 0; Cntr < 40; Cntr++){
-					        RelativityGame.HabitableParticles.AddParticle(RandomPointOnCircle(), sideV);
+					        RelativityGame.HabitableParticles.AddParticle(RandomPointOnCircle(), shipV);
 					    }
-				        RelativityGame.SoundManager.PlaySFX(13, 0.4f);
+				        RelativityGame.SoundManager.PlaySFX(SoundManager.SFX_SLOWDOWN, 0.4f);
 				    }
 				}
 			}
@@ -1838,7 +1830,7 @@ namespace Relativity{
 					sPos += cv*0.7f*radius;
 					
 					while(sideBoostParticleTimer > 0){
-						use.AddParticle(sPos, cv*10 + sideV);
+						use.AddParticle(sPos, cv*10 + shipV);
 						sideBoostParticleTimer -= otherBoostParticleRate/cvl;
 					}
 				}
@@ -1861,7 +1853,7 @@ namespace Relativity{
 			if(sv.Length() > 0.00000001f){
 				Vector2 spaceVelocity = -velocity;
 			    sv.Normalize();
-			    spaceVelocity -= (float)Vector2.Dot(sv, spaceVelocity)*sv;
+			    spaceVelocity -= Vector2.Dot(sv, spaceVelocity)*sv;
 			    if(spaceVelocity.Length() > 1.0f){
 					spaceVelocity.Normalize();
 				}
@@ -1893,11 +1885,11 @@ namespace Relativity{
 		private bool bDoneLeft = false;
 		public override bool PassThumbStick(float X, float Y, bool bRight, GameTime gameTime){
 			
-			if((RelativityGame.MainScreen.Flags & 2) != 0){
+			if((RelativityGame.MainScreen.Flags & RelativityScreen.Flag_Paused) != 0){
 				return false;
 			}
 			
-			if(bRight == true){
+			if(bRight){
 				if(bDoneLeft){
 					return false;
 				}
@@ -1928,28 +1920,28 @@ namespace Relativity{
 				//D-pad option
 				if(bRight && !bDoneLeft){
 				    Vector3 dpd = new Vector3(0.0f, 0.0f, 0.0f);
-				    bool D = false;
+				    bool dpadPressed = false;
 				    if(XInputHelper.GamePads[RelativityGame.ControllerIdx].State.DPad.Up == ButtonState.Pressed){
 				        dpd += new Vector3(0.0f, 0.0f, -1.0f);
-				        D = true;
+				        dpadPressed = true;
 				    }
 				    
 				    if(XInputHelper.GamePads[RelativityGame.ControllerIdx].State.DPad.Down == ButtonState.Pressed){
 				        dpd += new Vector3(0.0f, 0.0f, 1.0f);
-				        D = true;
+				        dpadPressed = true;
 				    }
 				    
 				    if(XInputHelper.GamePads[RelativityGame.ControllerIdx].State.DPad.Left == ButtonState.Pressed){
 				        dpd += new Vector3(-1.0f, 0.0f, 0.0f);
-				        D = true;
+				        dpadPressed = true;
 				    }
 				    
 				    if(XInputHelper.GamePads[RelativityGame.ControllerIdx].State.DPad.Right == ButtonState.Pressed){
 				        dpd += new Vector3(1.0f, 0.0f, 0.0f);
-				        D = true;
+				        dpadPressed = true;
 				    }
 				    
-				    if(D){
+				    if(dpadPressed){
 				    	dpd.Normalize();
 					    AccelInDirection(dpd, gameTime);
 					}
@@ -1969,7 +1961,7 @@ namespace Relativity{
 						Dir *= 38.5f;
 					
 						SpaceTimeWave newWave = new SpaceTimeWave();
-						newWave.WaveType = 1;
+						newWave.WaveType = SpaceTimeWave.WaveType_Forwards;
 						newWave.Velocity = Dir;
 						newWave.Position = Pos;
 				

@@ -14,7 +14,7 @@ namespace Relativity
 
         protected float wLength;
         protected float wWidth;
-        protected float stengthAtCentre;
+        protected float strengthAtCentre;
         protected float waveLength;
         protected Vector2 direction;
         protected Vector2 tangent;
@@ -25,10 +25,10 @@ namespace Relativity
 
         protected int waveType;
 
-        public float StengthAtCentre
+        public float StrengthAtCentre
         {
-            get { return stengthAtCentre; }
-            set { stengthAtCentre = value; }
+            get { return strengthAtCentre; }
+            set { strengthAtCentre = value; }
         }
 
         public int WaveType
@@ -48,7 +48,7 @@ namespace Relativity
         {
             wLength = 90.0f;
             wWidth = 78.0f;
-            stengthAtCentre = 16.0f;
+            strengthAtCentre = 16.0f;
             spreadDropoffBasis = 45.0f;
             waveLength = 8.0f;
             type = 6;
@@ -78,7 +78,7 @@ namespace Relativity
 
             RelativityGame.Write(sw, wLength);
             RelativityGame.Write(sw, wWidth);
-            RelativityGame.Write(sw, stengthAtCentre);
+            RelativityGame.Write(sw, strengthAtCentre);
             RelativityGame.Write(sw, waveLength);
             RelativityGame.Write(sw, direction);
             RelativityGame.Write(sw, tangent);
@@ -99,7 +99,7 @@ namespace Relativity
             line = sr.ReadLine();
             wWidth = (float)Convert.ToDouble(line, System.Globalization.CultureInfo.InvariantCulture);
             line = sr.ReadLine();
-            stengthAtCentre = (float)Convert.ToDouble(line, System.Globalization.CultureInfo.InvariantCulture);
+            strengthAtCentre = (float)Convert.ToDouble(line, System.Globalization.CultureInfo.InvariantCulture);
             line = sr.ReadLine();
             waveLength = (float)Convert.ToDouble(line, System.Globalization.CultureInfo.InvariantCulture);
             direction = RelativityGame.ReadVector2(sr);
@@ -200,7 +200,7 @@ namespace Relativity
                     basisww = spreadDropoffBasis / wWidth;
                 }
 
-                float hmodinit = stengthAtCentre * waveDamp * len * basisww;
+                float hmodinit = strengthAtCentre * waveDamp * len * basisww;
 
                 hmod = hmodinit * wmod;
 
@@ -233,7 +233,7 @@ namespace Relativity
 
             restrict = 1.0f - restrict;
 
-            restrict *= stengthAtCentre * waveDamp;
+            restrict *= strengthAtCentre * waveDamp;
 
             float gmod = 6.0f * restrict / wLength;
 
@@ -332,7 +332,7 @@ namespace Relativity
                     basisww = spreadDropoffBasis / wWidth;
                 }
 
-                hmod = stengthAtCentre * waveDamp * len * basisww * wmod;
+                hmod = strengthAtCentre * waveDamp * len * basisww * wmod;
 
                 return hmod;
             }
@@ -361,7 +361,7 @@ namespace Relativity
 
             restrict = 1.0f - restrict;
 
-            hmod = waveMod * restrict * stengthAtCentre * waveDamp;
+            hmod = waveMod * restrict * strengthAtCentre * waveDamp;
             
             return hmod;
         }

@@ -109,7 +109,7 @@ namespace Relativity.Tests
             Assert.Equal(38.5f, forward.Velocity.Length(), 2);
 
             // the next wave without the three seconds' wait
-            typeof(Ship).GetField("timeTonextwave", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(ship, 0.0f);
+            typeof(Ship).GetField("timeToNextWave", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(ship, 0.0f);
             Press(Keys.Space);
             Assert.Equal(2, Count(ObjectType.SpaceTimeWave));
 

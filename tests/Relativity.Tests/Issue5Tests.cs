@@ -350,7 +350,7 @@ namespace Relativity.Tests
 
             SpaceTimeWave wave = (SpaceTimeWave)screen.CameraPullObject.Object;
             Assert.Equal(SpaceTimeWave.WaveType_Outwards, wave.WaveType);
-            Assert.Equal(34, wave.StengthAtCentre);
+            Assert.Equal(34, wave.StrengthAtCentre);
             Assert.Null(screen.ControlledShip);
         }
 
