@@ -1,6 +1,4 @@
-using System;
 using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.Graphics;
 
 namespace Relativity
 {
@@ -11,7 +9,7 @@ namespace Relativity
         {
             speedModifier = 0.05f;
             Mass = 200f;
-            Type = 7;
+            Type = ObjectType.BlackHole;
             TextureName = "BlackHole";
             IsFixed = true;
         }

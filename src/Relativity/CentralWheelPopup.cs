@@ -32,7 +32,7 @@ namespace Relativity
             {
                 if (RelativityGame.CurrentFlowController.ActionAllowed(2, 1))
                 {
-                    RelativityGame.SoundManager.PlaySFX(12, 0.2f);
+                    RelativityGame.SoundManager.PlaySFX(SoundManager.SFX_CLOSE, 0.2f);
                     RelativityGame.MainScreen.CentralWheelMenu = null;
                     return false;
                 }                
@@ -48,11 +48,11 @@ namespace Relativity
                 float length = (float)Math.Sqrt(X * X + Y * Y);
                 if (length > 0.8f)
                 {
-                    if (RelativityGame.MainScreen.LookAtObject.Object.Type == 1)
+                    if (RelativityGame.MainScreen.LookAtObject.Object.Type == ObjectType.Planet)
                     {
                         Planet p = (Planet)(RelativityGame.MainScreen.LookAtObject.Object);
 
-                        if (System.Math.Abs(X) > System.Math.Abs(Y))
+                        if (Math.Abs(X) > Math.Abs(Y))
                         {
                             // X
                             if (X > 0)
@@ -68,14 +68,14 @@ namespace Relativity
 
                                     RelativityGame.CurrentFlowController.MenuOpened(bp);
 
-                                    RelativityGame.SoundManager.PlaySFX(11, 0.2f);
+                                    RelativityGame.SoundManager.PlaySFX(SoundManager.SFX_OPEN, 0.2f);
                                 }
                             }
                             else
                             {
                                 if (RelativityGame.CurrentFlowController.ActionAllowed(1, 2))
                                 {
-                                    RelativityGame.SoundManager.PlaySFX(11, 0.2f);
+                                    RelativityGame.SoundManager.PlaySFX(SoundManager.SFX_OPEN, 0.2f);
                                     ShipSelectionPopup sp = new ShipSelectionPopup(p, 10);
                                     sp.SetCentreAndMargin(200, 130);
                                     sp.FillList();
@@ -94,7 +94,7 @@ namespace Relativity
                             {
                                 if (RelativityGame.CurrentFlowController.ActionAllowed(1, 4))
                                 {
-                                    RelativityGame.SoundManager.PlaySFX(11, 0.2f);
+                                    RelativityGame.SoundManager.PlaySFX(SoundManager.SFX_OPEN, 0.2f);
                                     InventionSelectionPopup ip = new InventionSelectionPopup(p, 15);
                                     ip.SetCentreAndMargin(200, 130);
                                     ip.FillList();
@@ -109,7 +109,7 @@ namespace Relativity
                             {
                                 if (RelativityGame.CurrentFlowController.ActionAllowed(1, 3))
                                 {
-                                    RelativityGame.SoundManager.PlaySFX(11, 0.2f);
+                                    RelativityGame.SoundManager.PlaySFX(SoundManager.SFX_OPEN, 0.2f);
                                     WeaponSelectionPopup wp = new WeaponSelectionPopup(p, 15);
                                     wp.SetCentreAndMargin(200, 130);
                                     wp.FillList();
@@ -131,19 +131,16 @@ namespace Relativity
 
         public override void Render(SpriteBatch spriteBatch, GameTime gameTime)
         {
-            Vector3 scorePosition3d = new Vector3(RelativityGame.MainScreen.LookAtObject.Object.Position.X, RelativityGame.MainScreen.LookAtObject.Object.Height, RelativityGame.MainScreen.LookAtObject.Object.Position.Y);
+            Vector3 lookAtPosition3d = new Vector3(RelativityGame.MainScreen.LookAtObject.Object.Position.X, RelativityGame.MainScreen.LookAtObject.Object.Height, RelativityGame.MainScreen.LookAtObject.Object.Position.Y);
 
-            Vector3 scorePosition3d2 = Vector3.Transform(scorePosition3d, RelativityGame.Camera.CameraViewMatrix);
-            Vector3 scorePosition3d3 = Vector3.Transform(scorePosition3d2, RelativityGame.Camera.CameraProjectionMatrix);
-
-            Vector3 scorePosition2d = RelativityGame.Device.Viewport.Project(
-                scorePosition3d,
+            Vector3 lookAtScreenPosition = RelativityGame.Device.Viewport.Project(
+                lookAtPosition3d,
                 RelativityGame.Camera.CameraProjectionMatrix,
                 RelativityGame.Camera.CameraViewMatrix,
             Matrix.Identity);
 
-            rectangle.X = (int)(scorePosition2d.X - 190);
-            rectangle.Y = (int)(scorePosition2d.Y - 110);
+            rectangle.X = (int)(lookAtScreenPosition.X - 190);
+            rectangle.Y = (int)(lookAtScreenPosition.Y - 110);
             spriteBatch.Draw(RelativityGame.CentralWheel, rectangle, Color.White);
 
             base.Render(spriteBatch, gameTime);

@@ -1,9 +1,6 @@
 using System;
 using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
-using Microsoft.Xna.Framework.Input;
 
 namespace Relativity
 {
@@ -89,25 +86,25 @@ namespace Relativity
                 }
             }
 
-            int aa = 0;
+            int stripIdx = 0;
             for (int j = 0; j < zsize-1; j++)
             {
-                triStripIndices[aa++] = (short)(xsize * (j + 0));
+                triStripIndices[stripIdx++] = (short)(xsize * (j + 0));
                 for (int i = 0; i < xsize - 1; i++)
                 {
-                    triStripIndices[aa++] = (short)(xsize * (j + 1) + i);
-                    triStripIndices[aa++] = (short)(xsize * j + i + 1);
+                    triStripIndices[stripIdx++] = (short)(xsize * (j + 1) + i);
+                    triStripIndices[stripIdx++] = (short)(xsize * j + i + 1);
                 }
                 j++;
                 if (j < zsize-1)
                 {
                     // degen
-                    triStripIndices[aa++] = (short)(xsize * (j + 0) + xsize - 1);
+                    triStripIndices[stripIdx++] = (short)(xsize * (j + 0) + xsize - 1);
 
                     for (int i = xsize - 1; i > 0; i--)
                     {
-                        triStripIndices[aa++] = (short)(xsize * (j + 1) + i);
-                        triStripIndices[aa++] = (short)(xsize * (j + 0) + i - 1);
+                        triStripIndices[stripIdx++] = (short)(xsize * (j + 1) + i);
+                        triStripIndices[stripIdx++] = (short)(xsize * (j + 0) + i - 1);
                     }
                 }
             }

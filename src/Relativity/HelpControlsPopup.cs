@@ -1,4 +1,3 @@
-using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 
@@ -21,7 +20,7 @@ namespace Relativity
                 if (button == 4)
                 {
                     RelativityGame.MainScreen.PausePopup = null;
-                    RelativityGame.MainScreen.Flags &= ~2;
+                    RelativityGame.MainScreen.Flags &= ~RelativityScreen.Flag_Paused;
                 }
 
                 return false;

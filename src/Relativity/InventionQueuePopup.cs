@@ -1,6 +1,4 @@
-using System.Linq;
 using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.Graphics;
 
 namespace Relativity
 {
@@ -50,7 +48,7 @@ namespace Relativity
         public override bool PassButtonPress(int button, GameTime gameTime)
         {
             // Remove the selected invention from the queue
-            if (numSelections > 0 && button == 0 && parentPop != null)
+            if (numSelections > 0 && button == (int)ButtonFunction.SF_A && parentPop != null)
             {
                 if (currentSelected >= 0)
                 {
@@ -65,7 +63,7 @@ namespace Relativity
 
         public override bool PassThumbStick(float X, float Y, bool bRight, GameTime gameTime)
         {
-            if (bRight == false && parentPop != null)
+            if (!bRight && parentPop != null)
             {
                 if (moveTimer > 0.0f)
                 {
@@ -112,7 +110,7 @@ namespace Relativity
                 return false;
             }
 
-            if (nextPopup != null && nextPopup.PassThumbStick(X, Y, bRight, gameTime) == false)
+            if (nextPopup != null && !nextPopup.PassThumbStick(X, Y, bRight, gameTime))
             {
                 return false;
             }
@@ -189,7 +187,7 @@ namespace Relativity
 
             for (i = 0; i < timeList.NumLines - 1; i++)
             {
-                string low = "";
+                string newLine = "";
 
                 if (i < numSelections)
                 {
@@ -227,10 +225,10 @@ namespace Relativity
 
                     float timeleft = (req - done) / div;
 
-                    low += RelativityGame.TimeToString(timeleft);
+                    newLine += RelativityGame.TimeToString(timeleft);
                 }
 
-                timeList.Lines[i + 1] = low;
+                timeList.Lines[i + 1] = newLine;
             }
         }
     }

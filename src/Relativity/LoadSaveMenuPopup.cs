@@ -1,13 +1,7 @@
 using System;
-using System.Linq;
 
 using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.Audio;
-using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
-using Microsoft.Xna.Framework.Input;
-using Microsoft.Xna.Framework.Media;
 using System.IO;
 using Microsoft.Xna.Framework.Storage;
 
@@ -68,7 +62,6 @@ namespace Relativity
             try
             {
 
-                string filename;
                 // Open the container for this title.
                 container = device.OpenContainer("SaveGames");
                 
@@ -77,11 +70,11 @@ namespace Relativity
 
 
                     // Create the full file name from the container path and file name.
-                    filename = "savegame" + j + ".sav";
+                    string filename = "savegame" + j + ".sav";
                     string fullFilename = Path.Combine(container.Path, filename);
 
                     // Check if file exists.
-                    if (File.Exists(fullFilename) == true)
+                    if (File.Exists(fullFilename))
                     {
                         lines[j] = "Slot " + (j + 1) + " - Full";
                         slotEmpty[j] = false;
@@ -167,7 +160,7 @@ namespace Relativity
 				
             }
 
-            if (numSelections > 0 && button == 0)
+            if (numSelections > 0 && button == (int)ButtonFunction.SF_A)
             {
 
                 if (loadmenu)
@@ -218,17 +211,15 @@ namespace Relativity
 
             if (!bRight && numSelections > 0)
             {
-                float timeDelta;
                 if (moveTimer > 0)
                 {
-                    timeDelta = (float)gameTime.ElapsedGameTime.TotalSeconds;
-                    moveTimer -= timeDelta;
+                    moveTimer -= (float)gameTime.ElapsedGameTime.TotalSeconds;
 
                 }
                 else
                 {
                     // move selection
-                    float absY = (float)Math.Abs(Y);
+                    float absY = Math.Abs(Y);
                     if (absY > .5f)
                     {
                         if (Y > 0)
@@ -283,7 +274,7 @@ namespace Relativity
                 }
                 PreviousPopup = null;
                 RelativityGame.MainScreen.PausePopup = null;
-                RelativityGame.MainScreen.Flags &= ~2;
+                RelativityGame.MainScreen.Flags &= ~RelativityScreen.Flag_Paused;
 
 				if(bResult)
 				{
@@ -310,7 +301,7 @@ namespace Relativity
                 }
                 PreviousPopup = null;
                 RelativityGame.MainScreen.PausePopup = null;
-                RelativityGame.MainScreen.Flags &= ~2;
+                RelativityGame.MainScreen.Flags &= ~RelativityScreen.Flag_Paused;
                 
 				if(bResult)
 				{
@@ -341,8 +332,8 @@ namespace Relativity
         {
 
            
-            int ww = 1280 - 2 * xmargin;
-            rectangle = new Microsoft.Xna.Framework.Rectangle(xmargin, ymargin, ww, 720 - 2 * ymargin);
+            int width = 1280 - 2 * xmargin;
+            rectangle = new Rectangle(xmargin, ymargin, width, 720 - 2 * ymargin);
 
 
 

@@ -71,9 +71,7 @@ namespace Relativity
                     time -= timeBetweenParticles;
                     
                     
-                    float something = currentTime / dt;
-
-                    Vector3 newParticlePosition = Vector3.Lerp(previousPosition, newPosition, something);
+                    Vector3 newParticlePosition = Vector3.Lerp(previousPosition, newPosition, currentTime / dt);
 
                     particleSystem.AddParticle(newParticlePosition, velocity);
                 }

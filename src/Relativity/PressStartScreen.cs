@@ -1,11 +1,5 @@
 using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.Audio;
-using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
-using Microsoft.Xna.Framework.Input;
-using Microsoft.Xna.Framework.Media;
-using Microsoft.Xna.Framework.Storage;
 
 
 namespace Relativity
@@ -46,14 +40,14 @@ namespace Relativity
 
 		}
 		
-		#region "Private Methodes"
+		#region "Private Methods"
         void UpdateUserInput(GameTime gameTime, Game game)
         {
-			for(PlayerIndex ccc= PlayerIndex.One; ccc <= PlayerIndex.Four; ccc++)
+			for(PlayerIndex playerIndex= PlayerIndex.One; playerIndex <= PlayerIndex.Four; playerIndex++)
 			{
-			    if (XInputHelper.GamePads[ccc].IsConnected() && XInputHelper.GamePads[ccc].StartPressed)
+			    if (XInputHelper.GamePads[playerIndex].IsConnected() && XInputHelper.GamePads[playerIndex].StartPressed)
 			    {
-				    	RelativityGame.ControllerIdx = ccc;
+				    	RelativityGame.ControllerIdx = playerIndex;
 					    fadeOutLevel = 1;
 						backgroundfadeLevel=1;
 					
@@ -171,8 +165,8 @@ namespace Relativity
 			if (backgroundfadeLevel > 0f)
 			{
 				 byte bgFade = (byte)(backgroundfadeLevel*255);
-				Rectangle ttopRect = new Rectangle(0,0,1280,720);
-				batch.Draw(RelativityGame.FrontEndBackground, ttopRect, new Color(255,255,255,(int)bgFade));
+				Rectangle backgroundRect = new Rectangle(0,0,1280,720);
+				batch.Draw(RelativityGame.FrontEndBackground, backgroundRect, new Color(255,255,255,(int)bgFade));
 			}
 			
 			 if (fadeLevel > 100)
@@ -184,8 +178,8 @@ namespace Relativity
             }
 			
 					
-			Rectangle ttRect = new Rectangle(0,0,1280,720);
-			batch.Draw(RelativityGame.PressStart, ttRect, new Color(255,255,255,(int)fade));
+			Rectangle pressStartRect = new Rectangle(0,0,1280,720);
+			batch.Draw(RelativityGame.PressStart, pressStartRect, new Color(255,255,255,(int)fade));
             batch.End();
         }
 

@@ -51,8 +51,7 @@ namespace Relativity
             if (currentShip == null) { infoPop.AddText("No ships currently docked at this planet", 1); return; }
 
             infoPop.AddText(currentShip.Name, 0);
-            string info = currentShip.Info;
-            infoPop.AddText(info, 1);
+            infoPop.AddText(currentShip.Info, 1);
         }
 
         public void DrawLevel(SpriteBatch spriteBatch, int x, ref int y, string text, int level)

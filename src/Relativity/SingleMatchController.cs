@@ -1,7 +1,5 @@
 using System;
 using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.Storage;
-using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.GamerServices;
 
@@ -141,7 +139,7 @@ namespace Relativity
                 if (finished)
                 {
                     RelativityGame.MainScreen.PausePopup = new PauseMenuPopup(true, false, 1);
-                    RelativityGame.SoundManager.PlaySFX((int)SoundManager.SFX_OPEN, 0.3f);
+                    RelativityGame.SoundManager.PlaySFX(SoundManager.SFX_OPEN, 0.3f);
                     RelativityGame.MainScreen.Flags |= RelativityScreen.Flag_Paused;
                     IsLevelComplete = true;
                 }
@@ -253,7 +251,7 @@ namespace Relativity
 
                     lastPlanetTexture = plan.Texture;
 
-                    RelativityGame.SoundManager.RequestVoice((int)SoundManager.VOICE_SETTLED10);
+                    RelativityGame.SoundManager.RequestVoice(SoundManager.VOICE_SETTLED10);
                     return;
                 }
 
@@ -262,8 +260,8 @@ namespace Relativity
             if (RelativityGame.Gods[0].NumPlanets > 19)
             {
                 
-                int rand = RelativityGame.Options[4];
-                int val = (int)Math.IEEERemainder(rand, 2);
+                int zoneNo = RelativityGame.Options[4];
+                int val = (int)Math.IEEERemainder(zoneNo, 2);
                 if (val < 0)
                 {
                     val = -val;
@@ -294,7 +292,7 @@ namespace Relativity
 
                 lastPlanetTexture = plan.Texture;
 
-                RelativityGame.SoundManager.RequestVoice((int)SoundManager.VOICE_SETTLED20);
+                RelativityGame.SoundManager.RequestVoice(SoundManager.VOICE_SETTLED20);
                 return;
             }
             int numPics = 36;
@@ -375,7 +373,7 @@ namespace Relativity
                     pic2 = 0;
                 }
             }
-            RelativityGame.SoundManager.RequestVoice((int)SoundManager.VOICE_ALIEN + pic2);
+            RelativityGame.SoundManager.RequestVoice(SoundManager.VOICE_ALIEN + pic2);
         }
 
         public override void PlanetAttacked(Planet plan, Ship ship)
@@ -474,7 +472,7 @@ namespace Relativity
             {
                 RelativityGame.TheGame.Reset();
 
-                Squishian god = ((Squishian)RelativityGame.Gods[1]);
+                Squishian god = (Squishian)RelativityGame.Gods[1];
                 god.LoadAIInfo(fileName);
                 RelativityGame.TheGame.AIFileName = fileName;
                 GetStartInventionFlags(inventionFlags);
@@ -494,11 +492,11 @@ namespace Relativity
             if (exitTimer > 0)
             {
                 Vector2 nullVec = new Vector2(0, 0);
-                Vector2 StickPosition = new Vector2(300, 300);
+                Vector2 textPosition = new Vector2(300, 300);
                 int timeLeft = (int)exitTimer+1;
                 
                 string text = "To exit press 'back' within "+timeLeft+" seconds";
-                spriteBatch.DrawString(RelativityGame.FontVedana30, text, StickPosition, Color.White, 0, nullVec, 1, SpriteEffects.None, RelativityGame.HUDLayer);
+                spriteBatch.DrawString(RelativityGame.FontVedana30, text, textPosition, Color.White, 0, nullVec, 1, SpriteEffects.None, RelativityGame.HUDLayer);
             }
             if (lastPlanetTexture != null)
             {
@@ -509,9 +507,9 @@ namespace Relativity
                 RelativityGame.Device.DepthStencilState = DepthStencilState.Default;
 
                 Vector2 nullVec = new Vector2(0, 0);
-                Vector2 StickPosition = new Vector2(1120, 60);
+                Vector2 textPosition = new Vector2(1120, 60);
                 string text = " " + RelativityGame.Gods[0].NumPlanets;
-                spriteBatch.DrawString(RelativityGame.FontVedana30, text, StickPosition, Color.White, 0, nullVec, 1, SpriteEffects.None, RelativityGame.HUDLayer);
+                spriteBatch.DrawString(RelativityGame.FontVedana30, text, textPosition, Color.White, 0, nullVec, 1, SpriteEffects.None, RelativityGame.HUDLayer);
             }
 
             base.RenderHUD(spriteBatch, gameTime);
