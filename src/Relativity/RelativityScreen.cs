@@ -1,11 +1,9 @@
 using System;
-using System.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using System.IO;
 using Microsoft.Xna.Framework.GamerServices;
 using System.Globalization;
-using System.Threading;
 
 namespace Relativity
 {
@@ -269,16 +267,12 @@ namespace Relativity
 
         public Vector2 DrawMin()
         {
-            Vector2 min = new Vector2(RelativityGame.Camera.CameraLookAt.X - 19 * this.continuum.GridSize * 1.1f, RelativityGame.Camera.CameraLookAt.Z - 22 * this.continuum.GridSize * 1.3f);
-
-            return min;
+            return new Vector2(RelativityGame.Camera.CameraLookAt.X - Continuum.LEFT_GRIDSQUARES * this.continuum.GridSize * 1.1f, RelativityGame.Camera.CameraLookAt.Z - Continuum.UP_GRIDSQUARES * this.continuum.GridSize * 1.3f);
         }
 
         public Vector2 DrawMax()
         {
-            Vector2 max = new Vector2(RelativityGame.Camera.CameraLookAt.X + 19 * this.continuum.GridSize * 1.1f, RelativityGame.Camera.CameraLookAt.Z + 5 * this.continuum.GridSize * 1.2f);
-
-            return max;
+            return new Vector2(RelativityGame.Camera.CameraLookAt.X + Continuum.RIGHT_GRIDSQUARES * this.continuum.GridSize * 1.1f, RelativityGame.Camera.CameraLookAt.Z + Continuum.DOWN_GRIDSQUARES * this.continuum.GridSize * 1.2f);
         }
 
         public override void Init()
@@ -363,7 +357,7 @@ namespace Relativity
         {
             PlayerPlanet pp = ship.DockedWith.PlayerPlanet;
             //might run out of colonists or ships
-            if (ship.ShipType == 0)
+            if (ship.ShipType == Ship.ShipType_PlayerShip)
             {
                 if (pp.Population > 110.0f)
                 {
@@ -371,7 +365,7 @@ namespace Relativity
                 }
                 else
                 {
-                    RelativityGame.SoundManager.RequestVoice(11);
+                    RelativityGame.SoundManager.RequestVoice(SoundManager.VOICE_NOTENOUGH);
                     return;
                 }
             }
@@ -503,7 +497,7 @@ namespace Relativity
             cont.MessageTo = this;
         }
 
-        public void AddInfoPausePopup(string st, int xmargin, int ymargin, float delay, bool inv)
+        public void AddInfoPausePopup(string text, int xmargin, int ymargin, float delay, bool inv)
         {
             this.inventedPopup = new TextPopup();
 
@@ -513,7 +507,7 @@ namespace Relativity
             inventedPopup.SetCentreAndMargin(xmargin, ymargin);
 
             
-            inventedPopup.AddText(st, 0);
+            inventedPopup.AddText(text, 0);
             for (int i = 0; i < 7; i++)
             {
                 inventedPopup.LineFlags[i] |= TextPopup.TextLineFlag_Title;
@@ -589,8 +583,7 @@ namespace Relativity
             {
                 this.lookAtObject = new ObjectLink(planet);
                 this.flags |= RelativityScreen.Flag_LockLookAt;
-                CentralWheelPopup cp = new CentralWheelPopup();
-                this.centralWheelMenu = cp;
+                this.centralWheelMenu = new CentralWheelPopup();
                 if ((selFlags & 1) == 0)
                     this.flags |= Flag_BlockSelectedPull;
                 else
@@ -662,7 +655,7 @@ namespace Relativity
                     // iterate over all objects to find the one nearest the line of sight
                     for (Object iter = this.currentGalaxy.HeavyObjectListHead; iter != null; iter = iter.Next)
                     {
-                        if ((iter.ObjectFlags & 4) != 0)
+                        if ((iter.ObjectFlags & Object.Flag_LookAt) != 0)
                         {
                             float innerD = iter.FindDistance(camPos, directionOfLook);
 
@@ -1056,7 +1049,7 @@ namespace Relativity
                         Object o = RelativityGame.MainScreen.LookAtObject.Object;
                         if (o != null)
                         {
-                            if (o.Type == 1)
+                            if (o.Type == ObjectType.Planet)
                             {
                                 
                                 Planet aPlanet = ((Planet)o);

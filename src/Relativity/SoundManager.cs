@@ -1,6 +1,4 @@
-using System;
 using Microsoft.Xna.Framework.Audio;
-using Microsoft.Xna.Framework.Media;
 using Microsoft.Xna.Framework;
 
 
@@ -211,7 +209,7 @@ namespace Relativity
 			{
 				voiceTimers[j] = -1;
 			}
-			voiceTimers[3] = 120;  // 120 seconds before we notify somebody to build something, if they haven't done so yet
+			voiceTimers[VOICE_INVENTNEXT] = 120;  // 120 seconds before we notify somebody to build something, if they haven't done so yet
 								   // I want it to start ticking when the new resource is created
 
 			
@@ -270,7 +268,7 @@ namespace Relativity
 			
 			// this call is only done when a new planet resource is created, so we
 			// can use the timer for slightly different purposes
-			voiceTimers[3] = 120;
+			voiceTimers[VOICE_INVENTNEXT] = 120;
 			
 			if(RelativityGame.SOUND_OFF)
 			{
@@ -514,7 +512,7 @@ namespace Relativity
 
 
             // MUTE?
-            if ((RelativityGame.MainScreen.Flags & 2) != 0)
+            if ((RelativityGame.MainScreen.Flags & RelativityScreen.Flag_Paused) != 0)
             {
                 desiredBattleFade = 0;
             }
@@ -523,7 +521,7 @@ namespace Relativity
             {
                 if (playingBattle == null)
                 {
-                    playingBattle = sfxs[0].Play(.4f * desiredBattleFade, 0, 0, true);
+                    playingBattle = sfxs[SFX_BATTLE].Play(.4f * desiredBattleFade, 0, 0, true);
                 }
                 else
                 {

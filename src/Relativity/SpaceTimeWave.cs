@@ -1,6 +1,5 @@
 using System;
 using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.Graphics;
 using System.IO;
 
 namespace Relativity
@@ -51,7 +50,7 @@ namespace Relativity
             strengthAtCentre = 16.0f;
             spreadDropoffBasis = 45.0f;
             waveLength = 8.0f;
-            type = 6;
+            type = ObjectType.SpaceTimeWave;
             waveType = WaveType_Forwards;
 
             spreadSpeed = 27.5f;
@@ -172,9 +171,9 @@ namespace Relativity
 
             if (waveType == WaveType_Outwards)
             {
-                float diareal = dis.Length();
+                float distance = dis.Length();
 
-                float dlen = diareal + wLength - wWidth;
+                float dlen = distance + wLength - wWidth;
 
                 if (dlen > wLength || dlen < -wLength)
                 {
@@ -224,7 +223,7 @@ namespace Relativity
             float length = vproj / wLength;
             float width = wproj / wWidth;
 
-            float restrict = (float)Math.Sqrt((double)((length * length) + (width * width)));
+            float restrict = (float)Math.Sqrt((length * length) + (width * width));
 
             if (restrict > 1.0f)
             {
@@ -237,9 +236,7 @@ namespace Relativity
 
             float gmod = 6.0f * restrict / wLength;
 
-            float gproj;
-
-            gproj = (float)Math.Sin(proj);
+            float gproj = (float)Math.Sin(proj);
 
             if (gproj > 0.0f)
             {
@@ -278,9 +275,7 @@ namespace Relativity
             {
                 if (dist < 220.0f)
                 {
-                    float sent = 0.5f;
-
-                    waveDamp *= sent;
+                    waveDamp *= 0.5f;
                 }
                 else
                 {
@@ -304,9 +299,9 @@ namespace Relativity
 
             if (waveType == WaveType_Outwards)
             {
-                float diareal = dis.Length();
+                float distance = dis.Length();
 
-                float dlen = diareal + wLength - wWidth;
+                float dlen = distance + wLength - wWidth;
                 
                 if (dlen < 0)
                 {
@@ -352,7 +347,7 @@ namespace Relativity
             float length = vproj / wLength;
             float width = wproj / wWidth;
 
-            float restrict = (float)Math.Sqrt((double)((length * length) + (width * width)));
+            float restrict = (float)Math.Sqrt((length * length) + (width * width));
 
             if (restrict > 1.0f)
             {

@@ -1,5 +1,4 @@
 using System;
-using System.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using System.IO;
@@ -83,7 +82,7 @@ namespace Relativity
             numLines = no;
         }
 
-        public void AddText(string l, int startLine)
+        public void AddText(string text, int startLine)
         {
             int width = rectangle.Width - 40; // the 40 is for margins of 20.
             int line = startLine;
@@ -96,7 +95,7 @@ namespace Relativity
                 font = RelativityGame.FontVedana22;
             }
 
-            string[] words = l.Split(' ');
+            string[] words = text.Split(' ');
             foreach (string word in words)
             {
                 if (font.MeasureString(lines[line] + word).Length() > width - gapAtEnd)
@@ -122,13 +121,13 @@ namespace Relativity
             int i;
             int width = rectangle.Width - 40; // the 40 is for margins of 20.
             int line = startLine;
-            string inWord;
+            string inLine;
             StreamReader sr = new StreamReader(fileName);
             try
             {
                 for (i = 0; i < skipLines; i++)
                 {
-                    inWord = sr.ReadLine();
+                    sr.ReadLine();
                 }
                 int buttonYPos = rectangle.Y+18;
                 for (i = 0; i < startLine; i++)
@@ -156,7 +155,7 @@ namespace Relativity
                     {
                         break; // out of range
                     }
-                    inWord = sr.ReadLine();
+                    inLine = sr.ReadLine();
 
 
                     // Always carry on filling last line that has space, put in new lines
@@ -168,7 +167,7 @@ namespace Relativity
                         font = RelativityGame.FontVedana22;
                     }
 
-                    string[] words = inWord.Split(' ');
+                    string[] words = inLine.Split(' ');
                     if (bWrap)
                     {
                         foreach (string word in words)
@@ -270,7 +269,7 @@ namespace Relativity
             finally
             {
                 if (sr != null)
-                    ((IDisposable)sr).Dispose();
+                    sr.Dispose();
             }
         }
 
@@ -400,7 +399,7 @@ namespace Relativity
         {
             if (!bRight)
             {
-                float timeElapsed, floatY;
+                float timeElapsed, absY;
                 if (moveTimer > 0)
                 {
                     timeElapsed = (float)gameTime.ElapsedGameTime.TotalSeconds;
@@ -408,8 +407,8 @@ namespace Relativity
                 }
                 else
                 {
-                    floatY = (float)Math.Abs(Y);
-                    if (floatY > 0.5f)
+                    absY = Math.Abs(Y);
+                    if (absY > 0.5f)
                     {
                         if (Y > 0)
                         {
@@ -618,8 +617,8 @@ namespace Relativity
         public override void SetCentreAndMargin(int xmargin, int ymargin)
         {
             int width = 1280 - (2 * xmargin);
-            int height = (int)(0.5f * width);
-            rectangle = new Rectangle(xmargin, ymargin, height, 720 - (2 * ymargin));
+            int popwidth = (int)(0.5f * width);
+            rectangle = new Rectangle(xmargin, ymargin, popwidth, 720 - (2 * ymargin));
         }
 
         public void FillList()
