@@ -19,7 +19,7 @@ namespace Relativity
         }
 
         // a campaign's tutorial may hold the player back; the base allows everything
-        public virtual bool ActionAllowed(int a, int b)
+        public virtual bool ActionAllowed(int action, int item)
         {
             return true;
         }

@@ -36,7 +36,7 @@ namespace Relativity
 
         public override bool PassButtonPress(int button, GameTime gameTime)
         {
-            if (!this.finished && button == 0)
+            if (!this.finished && button == (int)ButtonFunction.SF_A)
             {
                 Finish(5);
                 return false;
@@ -58,7 +58,7 @@ namespace Relativity
             GamePadHelper pad = XInputHelper.GamePads[RelativityGame.ControllerIdx];
             if (pad.APressed)
             {
-                PassButtonPress(0, null);
+                PassButtonPress((int)ButtonFunction.SF_A, null);
             }
             else if (pad.BPressed)
             {

@@ -105,7 +105,7 @@ namespace Relativity
                 return false;
             }
 
-            if (button == 0 && numSelections > 0)
+            if (button == (int)ButtonFunction.SF_A && numSelections > 0)
             {
                 switch (items[currentSelected])
                 {

@@ -209,7 +209,7 @@ namespace Relativity
                 drone.LasersLevel = Math.Max(drone.LasersLevel, 1);
                 drone.OnAutoPilot = true;
                 drone.TargetPos = this.planet.Position;
-                drone.TargetSpeed = 0.5f * 55;
+                drone.TargetSpeed = 0.5f * Object.SPEED_OF_LIGHT;
                 RelativityGame.Gods[this.planet.OwnerGod].NumDefenceDrones++;
             }
             else

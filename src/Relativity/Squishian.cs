@@ -14,10 +14,10 @@ namespace Relativity
             this.mapColour = new Color(110, 230, 70, 255);
         }
 
-        protected AIInfo[] aIInfo;
+        protected AIInfo[] aiInfo;
         public AIInfo[] AIInfo
         {
-            get { return this.aIInfo; }
+            get { return this.aiInfo; }
         }
 
         protected int numAIInfos;
@@ -28,7 +28,7 @@ namespace Relativity
 
         public void LoadAIInfo(string fileName)
         {
-            this.aIInfo = new AIInfo[MAX_AI_INFOS];
+            this.aiInfo = new AIInfo[MAX_AI_INFOS];
             this.numAIInfos = 0;
             char[] separators = new char[] { ' ', '\t' };
 
@@ -50,7 +50,7 @@ namespace Relativity
                         info.LasersLevel = Convert.ToInt32(values[6], CultureInfo.InvariantCulture);
                         info.ShipShieldingLevel = Convert.ToInt32(values[7], CultureInfo.InvariantCulture);
                         info.LifespanLevel = Convert.ToInt32(values[8], CultureInfo.InvariantCulture);
-                        this.aIInfo[this.numAIInfos] = info;
+                        this.aiInfo[this.numAIInfos] = info;
                         this.numAIInfos++;
                     }
                     line = sr.ReadLine();
@@ -65,14 +65,14 @@ namespace Relativity
         {
             for (int i = 0; i < this.numAIInfos; i++)
             {
-                if (RelativityGame.Gods[0].NumPlanets < this.aIInfo[i].UPPER_LIMIT)
+                if (RelativityGame.Gods[0].NumPlanets < this.aiInfo[i].UPPER_LIMIT)
                 {
-                    return this.aIInfo[i];
+                    return this.aiInfo[i];
                 }
             }
             if (this.numAIInfos > 0)
             {
-                return this.aIInfo[this.numAIInfos - 1];
+                return this.aiInfo[this.numAIInfos - 1];
             }
             return null;
         }

@@ -37,14 +37,14 @@ namespace Relativity
 
         public override bool PassButtonPress(int button, GameTime gameTime)
         {
-            if (button == 0 || button == 3)
+            if (button == (int)ButtonFunction.SF_A || button == 3)
             {
                 if (PreviousPopup != null)
                 {
                     PreviousPopup.NextPopup = null;
                 }
                 PreviousPopup = null;
-                messageTo.SureResult(button == 0, passParam);
+                messageTo.SureResult(button == (int)ButtonFunction.SF_A, passParam);
                 return false;
             }
             return true;

@@ -15,9 +15,9 @@ namespace Relativity.Tests
             public bool BuildsAllowed = true;
             public int PlanetSelectCloses = 0;
 
-            public override bool ActionAllowed(int a, int b)
+            public override bool ActionAllowed(int action, int item)
             {
-                return BuildsAllowed || a != 1 || b != 5;
+                return BuildsAllowed || action != 1 || item != 5;
             }
 
             public override void PlanetSelectClosed()
