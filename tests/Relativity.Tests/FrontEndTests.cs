@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Relativity.Tests
 {
-    public class Issue2Tests : GameTest
+    public class FrontEndTests : GameTest
     {
         private void OpenMenuEntry(int downs)
         {
@@ -18,7 +18,7 @@ namespace Relativity.Tests
         }
 
         [Fact]
-        public void P1_StartOnPressStartPicksThePadAndReachesTheFrontEnd()
+        public void StartOnPressStartPicksThePadAndReachesTheFrontEnd()
         {
             PressStartScreen pressStart = (PressStartScreen)Field(game, "currentScreen");
             Assert.True(pressStart.fadeLevel > 100.0f);
@@ -36,7 +36,7 @@ namespace Relativity.Tests
         }
 
         [Fact]
-        public void P2_BackOnTheMenuRunsTheLogoAndPressStartAgain()
+        public void BackOnTheMenuRunsTheLogoAndPressStartAgain()
         {
             ToFrontEnd();
 
@@ -48,7 +48,7 @@ namespace Relativity.Tests
         }
 
         [Fact]
-        public void P3_OptionsChangeTheMusicVolumeAndAreReadAtTheNextStart()
+        public void OptionsChangeTheMusicVolumeAndAreReadAtTheNextStart()
         {
             ToFrontEnd();
             OpenMenuEntry(1);
@@ -78,7 +78,7 @@ namespace Relativity.Tests
         }
 
         [Fact]
-        public void P4_BuyOpensTheMarketplaceStaysInTrialAndReturnsToTheMenu()
+        public void BuyOpensTheMarketplaceStaysInTrialAndReturnsToTheMenu()
         {
             int shown = Guide.MarketplaceShown;
             ToFrontEnd();
@@ -90,7 +90,7 @@ namespace Relativity.Tests
         }
 
         [Fact]
-        public void P5_ExitShowsTheAdvertFirstWhenTheOptionSaysSo()
+        public void ExitShowsTheAdvertFirstWhenTheOptionSaysSo()
         {
             RelativityGame.Options[3] = 1;
             ToFrontEnd();

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Relativity.Tests
 {
-    public class Issue4Tests : GameTest
+    public class PlanetAndEnemyTests : GameTest
     {
         private Ship ship;
 
@@ -83,7 +83,7 @@ namespace Relativity.Tests
         }
 
         [Fact]
-        public void P10_FlyingIntoAFreePlanetSettlesItAndContinueDocksANewShipThere()
+        public void FlyingIntoAFreePlanetSettlesItAndContinueDocksANewShipThere()
         {
             StartMatch();
             Planet plan = FreePlanet();
@@ -152,7 +152,7 @@ namespace Relativity.Tests
         }
 
         [Fact]
-        public void P11_TheDockedShipLaunchesWhenTheStickIsPushedFully()
+        public void TheDockedShipLaunchesWhenTheStickIsPushedFully()
         {
             StartMatch();
             Planet plan = PlayerPlanet(300.0f);
@@ -209,7 +209,7 @@ namespace Relativity.Tests
         }
 
         [Fact]
-        public void P12_TheEnemyLaunchesDronesAndSettlersOnAutopilotAndItsShipsShowHits()
+        public void TheEnemyLaunchesDronesAndSettlersOnAutopilotAndItsShipsShowHits()
         {
             StartMatch();
             Squishian squishian = (Squishian)RelativityGame.Gods[1];
@@ -271,7 +271,7 @@ namespace Relativity.Tests
         }
 
         [Fact]
-        public void P13_TrialEndsAtTenPlanetsWithItsPictureThenTheFrontEnd()
+        public void TrialEndsAtTenPlanetsWithItsPictureThenTheFrontEnd()
         {
             StartMatch();
             SettleTheLastOf(10);
@@ -279,7 +279,7 @@ namespace Relativity.Tests
         }
 
         [Fact]
-        public void P13_FullGameGoesToTheNextZoneAtTwentyPlanets()
+        public void FullGameGoesToTheNextZoneAtTwentyPlanets()
         {
             Guide.SimulateTrialMode = false;
             StartMatch();

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Relativity.Tests
 {
-    public class Issue6Tests : GameTest
+    public class PauseAndSaveTests : GameTest
     {
         // a single match started from the front end, so the storage device is chosen
         private void StartMatch()
@@ -80,7 +80,7 @@ namespace Relativity.Tests
         }
 
         [Fact]
-        public void C7_PauseMenuSavesIntoASlotAndLoadsTheSameWorldBack()
+        public void PauseMenuSavesIntoASlotAndLoadsTheSameWorldBack()
         {
             StartMatch();
             File.Delete(SaveFile(0));
@@ -250,7 +250,7 @@ namespace Relativity.Tests
         }
 
         [Fact]
-        public void C8_TipPausesAndItsContinueAnswersOnlyAfterItsDelay()
+        public void TipPausesAndItsContinueAnswersOnlyAfterItsDelay()
         {
             StartMatch();
             Screen.Tip(1);

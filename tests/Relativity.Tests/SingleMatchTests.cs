@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Relativity.Tests
 {
-    public class Issue3Tests : GameTest
+    public class SingleMatchTests : GameTest
     {
         private Ship ship;
 
@@ -39,7 +39,7 @@ namespace Relativity.Tests
         }
 
         [Fact]
-        public void P6_SingleMatchFromTheFrontEndMakesTheGalaxyAndLaunchesAShip()
+        public void SingleMatchFromTheFrontEndMakesTheGalaxyAndLaunchesAShip()
         {
             ToFrontEnd();
             Press(Keys.Space);
@@ -64,7 +64,7 @@ namespace Relativity.Tests
         }
 
         [Fact]
-        public void P7_ThrustUsesFuelAndProperTimeUntilTheFuelIsGoneAndANewShipComes()
+        public void ThrustUsesFuelAndProperTimeUntilTheFuelIsGoneAndANewShipComes()
         {
             StartMatch();
             // a lifespan the float can count down in fractions of a second
@@ -96,7 +96,7 @@ namespace Relativity.Tests
         }
 
         [Fact]
-        public void P8_WavesLiftTheGridAndTheShipLaserAndFanfareFire()
+        public void WavesLiftTheGridAndTheShipLaserAndFanfareFire()
         {
             StartMatch();
             Press(Keys.Back);
@@ -137,7 +137,7 @@ namespace Relativity.Tests
         }
 
         [Fact]
-        public void P9_TriggersShouldersCameraInsideTheGalaxyAndTheLookedAtPlanet()
+        public void TriggersShouldersCameraInsideTheGalaxyAndTheLookedAtPlanet()
         {
             StartMatch();
             Continuum continuum = RelativityGame.MainScreen.Continuum;
@@ -174,7 +174,7 @@ namespace Relativity.Tests
         }
 
         [Fact]
-        public void P14_StartThenBackWithinTheMessageTimeLeavesTheMatch()
+        public void StartThenBackWithinTheMessageTimeLeavesTheMatch()
         {
             StartMatch();
             Press(Keys.Escape);
@@ -193,7 +193,7 @@ namespace Relativity.Tests
         }
 
         [Fact]
-        public void P15_MusicPlaysInAMatchAndTheCommentaryAtTheVoiceVolume()
+        public void MusicPlaysInAMatchAndTheCommentaryAtTheVoiceVolume()
         {
             StartMatch();
             Assert.Equal(SoundState.Playing, RelativityGame.SoundManager.PlayingBackground.State);
@@ -219,7 +219,7 @@ namespace Relativity.Tests
         }
 
         [Fact]
-        public void C9_AnEmitterLaysParticlesAlongItsPathAndTheyDieAway()
+        public void AnEmitterLaysParticlesAlongItsPathAndTheyDieAway()
         {
             StartMatch();
             ParticleSystem explosions = RelativityGame.ExplosionParticles;

@@ -5,8 +5,8 @@ using Xunit;
 
 namespace Relativity.Tests
 {
-    // planet management (C1-C6): the planet menus that the campaigns' controllers open through RelativityScreen
-    public class Issue5Tests : GameTest
+    // planet management: the planet menus that the campaigns' controllers open through RelativityScreen
+    public class PlanetManagementTests : GameTest
     {
         // stands in for a campaign's controller: it opens the menus and, unlike single match, launches no ship itself
         private class CampaignController : FlowController
@@ -108,7 +108,7 @@ namespace Relativity.Tests
         }
 
         [Fact]
-        public void C1_NavigationMenuLooksAtEachPlanetAChoosesBCloses()
+        public void NavigationMenuLooksAtEachPlanetAChoosesBCloses()
         {
             StartWithPlanets();
             Planet[] own = RelativityGame.Gods[0].Planets;
@@ -135,7 +135,7 @@ namespace Relativity.Tests
         }
 
         [Fact]
-        public void C2_WheelOpensBuildsShipsInventionsWeaponsAndBGoesBack()
+        public void WheelOpensBuildsShipsInventionsWeaponsAndBGoesBack()
         {
             StartWithPlanets();
             CentralWheelPopup wheel = OpenWheel(planets[0]);
@@ -162,7 +162,7 @@ namespace Relativity.Tests
         }
 
         [Fact]
-        public void C3_BuildsAreQueuedRemovedAndAFinishedShipDocksWithItsText()
+        public void BuildsAreQueuedRemovedAndAFinishedShipDocksWithItsText()
         {
             StartWithPlanets();
             PlayerPlanet pp = planets[0].PlayerPlanet;
@@ -182,7 +182,7 @@ namespace Relativity.Tests
         }
 
         [Fact]
-        public void C4_InventionsAreQueuedRemovedAndInventedWithTheirText()
+        public void InventionsAreQueuedRemovedAndInventedWithTheirText()
         {
             StartWithPlanets();
             FlowController flow = RelativityGame.CurrentFlowController;
@@ -201,7 +201,7 @@ namespace Relativity.Tests
         }
 
         [Fact]
-        public void C5_DockedShipsGoOnAutopilotToAPlanetOrUnderControl()
+        public void DockedShipsGoOnAutopilotToAPlanetOrUnderControl()
         {
             StartWithPlanets();
             Ship first = DockShip(planets[0], Ship.ShipType_PlayerShip);
@@ -225,7 +225,7 @@ namespace Relativity.Tests
         }
 
         [Fact]
-        public void C6_WaveShipLaunchedFromTheWeaponsSendsAForwardWave()
+        public void WaveShipLaunchedFromTheWeaponsSendsAForwardWave()
         {
             StartWithPlanets();
             Ship waveShip = DockShip(planets[0], Ship.ShipType_Wave);
@@ -242,7 +242,7 @@ namespace Relativity.Tests
         }
 
         [Fact]
-        public void C3_TheOpenQueueFollowsThePlanetItsTimesRunDownAndARemovesTheBuildItsLineShows()
+        public void TheOpenQueueFollowsThePlanetItsTimesRunDownAndARemovesTheBuildItsLineShows()
         {
             StartWithPlanets();
             PlayerPlanet pp = planets[0].PlayerPlanet;
